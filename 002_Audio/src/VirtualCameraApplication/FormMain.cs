@@ -1,0 +1,1344 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using App;
+using Audio;
+
+
+
+namespace VirtualCameraApplication
+{
+    public partial class FormMain : Form
+    {
+        private bool m_bStarted;
+        private string m_sTitle;
+        private string m_sAvatarFile;
+        private long m_lAdjustmentPts;
+        private int m_nCaptureType;
+        private double m_dOffsetX;
+        private double m_dOffsetY;
+        private ToggleState m_sourceState;
+        private QualityLevel m_optionLevel;
+        private nint m_hCameraManager;
+        private bool m_bStarting;
+        private bool m_bBusy;
+        private double[] m_audioDisplayData;
+        private bool m_bRecordMouse;
+        private int m_nPreviewWidth;
+        private int m_nPreviewHeight;
+        private int m_nPreviewFormat;
+        private int m_nAudioDataCount;
+        private byte[] m_previewBuffer;
+        private List<DefaultUpdateItem> m_defaultItems;
+        private List<ExtendedUpdateItem> m_extendedItems;
+        private List<SessionInfo> m_audioEndPoints;
+        private List<UpdateItem> m_TransEffectsA;
+        private List<UpdateItem> m_TransEffectsB;
+        private SynchronizationContext m_syncContext;
+        private VirtualCameraApi.TransferProgressCallback m_audioComboSyncOwner;
+        private VirtualCameraApi.TransferCompleteCallback m_audioOptionSyncOwner;
+        private VirtualCameraApi.TransferProgressCallback m_videoComboSyncOwner;
+        private VirtualCameraApi.TransferCompleteCallback m_videoOptionSyncOwner;
+
+        private System.ComponentModel.IContainer components;
+        private GroupBox m_groupBoxMain;
+        private GroupBox m_groupBoxAudioSource;
+        private ComboBox m_audioOption;
+        private Label m_labelAudioOption;
+        private Button m_btnSetting;
+        private MenuStrip m_menu;
+        private ToolStripMenuItem m_menuItem1;
+        private ToolStripMenuItem m_menuStart;
+        private ToolStripMenuItem m_menuStop;
+        private ToolStripSeparator m_menuSeparator1;
+        private ToolStripMenuItem m_menuItem2;
+        private ToolStripMenuItem m_menuItem3;
+        private ToolStripMenuItem m_menuItem4;
+        private ToolStripMenuItem m_menuItem5;
+        private ToolStripMenuItem m_menuItem6;
+        private ToolStripMenuItem m_menuItem7;
+        private ToolStripMenuItem m_menuItem8;
+        private ToolStripMenuItem m_menuItem9;
+        private ToolStripSeparator m_menuSeparator2;
+        private ToolStripMenuItem m_menuItem10;
+        private ToolStripSeparator m_menuSeparator3;
+        private ToolStripMenuItem m_menuItem11;
+        private ToolStripMenuItem m_menuItem12;
+        private ToolStripMenuItem m_menuItem13;
+        private ToolStripSeparator m_menuSeparator4;
+        private ToolStripMenuItem m_menuItem14;
+        private ToolStripMenuItem m_menuItem15;
+        private ToolStripMenuItem m_menuItem16;
+        private ToolStripSeparator m_menuSeparator5;
+        private ToolStripMenuItem m_menuItem17;
+        private ToolStripMenuItem m_menuItem18;
+        private ToolStripMenuItem m_menuItem19;
+        private ToolStripMenuItem m_menuItem20;
+        private ToolStripMenuItem m_menuItem21;
+        private ToolStripMenuItem m_menuItem22;
+        private ToolStripMenuItem m_menuItem23;
+        private ToolStripMenuItem m_menuItem24;
+        private ToolStripMenuItem m_menuItem25;
+        private ToolStripMenuItem m_menuItem26;
+        private ToolStripMenuItem m_menuItem27;
+        private ToolStripMenuItem m_menuItem28;
+        private ToolStripMenuItem m_menuItem29;
+        private ToolStrip m_tool;
+        private ToolStripButton m_toolStart;
+        private ToolStripButton m_toolStop;
+        private ToolStripSeparator m_toolSeparator1;
+        private ToolStripButton m_toolButton3;
+        private ToolStripButton m_toolButton4;
+        private ToolStripButton m_toolButton5;
+        private StatusStrip m_statusStrip;
+        private Label m_labelStatus;
+        private ImageList m_menuImagesSmall;
+        private ImageList m_menuImagesMedium;
+        private ImageList m_menuImagesLarge;
+        private ImageList m_menuImages2Small;
+        private ImageList m_menuImages2Medium;
+        private ImageList m_menuImages2Large;
+        private ImageList m_toolImagesSmall;
+        private ImageList m_toolImagesMedium;
+        private ImageList m_toolImagesLarge;
+        private ImageList m_menuImages3Small;
+        private ImageList m_menuImages3Medium;
+        private ImageList m_menuImages3Large;
+        private ToolStripButton m_toolButton2;
+        private ToolStripSeparator m_toolSeparator2;
+        private OpenFileDialog m_openFileDialog1;
+        private System.Windows.Forms.Timer m_timerPreview;
+        private GroupBox m_audioDeviceMode;
+        private Label m_label1;
+        private GroupBox m_groupBoxControl;
+        private ComboBox m_audioInputList;
+        private Label m_label2;
+        private Label m_label3;
+        private GroupBox m_groupBoxCapture;
+        private Button m_btnBrowse1;
+        private TextBox m_textBox1;
+        private Label m_label4;
+        private Label m_label5;
+        private Label m_label6;
+        private TrackBar m_tbSyncOffset;
+        private LinkLabel m_linkLabel;
+        private ToolStripMenuItem m_menuItem30;
+        private GroupBox m_groupBox1;
+        private Label m_label7;
+        private Label m_audioDevice;
+        private Button m_audioInstall;
+        private System.Windows.Forms.Timer m_timer2;
+        private ToolStripSeparator m_menuSeparator6;
+        private ToolStripMenuItem m_menuItem31;
+        private Button m_videoInstall;
+        private Label m_videoDevice;
+        private Label m_label8;
+        private ComboBox m_audioDeviceList;
+        private Label m_label9;
+        private GroupBox m_groupAudioControl;
+        private Button m_btnBrowse2;
+        private TextBox m_textBox2;
+        private Label m_label10;
+        private Label m_label11;
+        private Label m_label12;
+        private TrackBar m_trackBar2;
+        private GroupBox m_groupSoundControl;
+        private Label m_label13;
+        private GroupBox m_audioOptionGroupBox;
+        private Label m_label14;
+        private OpenFileDialog m_openFileDialog2;
+        private GroupBox m_groupBox2;
+        private ToolStripMenuItem m_menuItem32;
+        private GroupBox m_groupBox3;
+        private CheckBox m_checkBoxEffectsB;
+        private CheckBox m_checkBoxEffectsA;
+        private Label m_labelEffectsB;
+        private Label m_labelEffectsA;
+        private Button m_btnEffectsB;
+        private Button m_btnEffectsA;
+        private System.Windows.Forms.Timer m_timerMonitor;
+        private ToolStripMenuItem m_menuItem33;
+        private Button btnMonitor;
+        private ImageList m_imageListSmall;
+        private ImageList m_imageListMedium;
+        private ImageList m_imageListLarge;
+
+        private static int s_nBufferSize = 1024;
+
+
+        public FormMain()
+        {
+            InitializeComponent();
+        }
+
+
+
+        #region 窗口事件
+
+        private void FormMain_Load(object sender, EventArgs e)
+        {
+            // This is captured on the UI thread during Load. The select callbacks post through it
+            // and do nothing while it is still null.
+            m_syncContext = SynchronizationContext.Current;
+
+            // These delegates are kept in fields so they stay referenced for the life of the form.
+            // Each one only posts its index or action to the UI thread through the captured
+            // context.
+            m_audioComboSyncOwner = new VirtualCameraApi.TransferProgressCallback(m_audioDevice_Select);
+            m_audioOptionSyncOwner = new VirtualCameraApi.TransferCompleteCallback(m_videoDevice_Select);
+            m_videoComboSyncOwner = new VirtualCameraApi.TransferProgressCallback(m_audioMode_Select);
+            m_videoOptionSyncOwner = new VirtualCameraApi.TransferCompleteCallback(m_videoMode_Select);
+
+            m_bBusy = false;
+
+            m_audioLevelView.Initialize(StringTable.GetString54(), StringTable.GetString255());
+            m_audioLevelView.Clear();
+
+            m_videoPreviewView.Initialize(StringTable.GetString54(), StringTable.GetString256());
+            m_videoPreviewView.Reset();
+
+            m_bStarted = true;
+
+            Text = m_sTitle = GetTitle();
+
+
+            AdjustDpi();
+            UpdateAudioDevice();
+            UpdateVideoDevice();
+            UpdateAudioArg();
+            LoadAudioInputs(StringTable.GetString62());
+            UpdateSkin();
+            SwitchGuideChange();
+            UpdateEffectListName();
+        }
+
+        private void FormMain_FormClosed(object sender, FormClosedEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Runs the one-time startup work on the first paint after Load, so licence prompts and
+        /// auto-start happen once the window is on screen. The flag is cleared before any await, so
+        /// later or reentrant paints return at once and never repeat this work.
+        /// </summary>
+        private async void FormMain_Paint(object sender, PaintEventArgs e)
+        {
+            if (m_bStarted == false)
+                return;
+
+            m_bStarted = false;
+
+            // An unlicensed copy shows registration and never auto-starts capture. Auto-start is
+            // considered only when a licence is present.
+            if (!AudioSettings.GetInstance().IsLicensed())
+                ShowRegistration();
+            else if (AudioSettings.GetInstance().IsAutoStartEnabled())
+            {
+                RunCaptureAsync(false);
+            }
+
+            CheckTrialExpiry();
+            AudioSettings.GetInstance().RunAsync();
+
+            // The profile check is awaited last, so it never delays the registration prompt, the
+            // auto-start or the expiry reminder above.
+            if (!AudioSettings.GetInstance().IsProfileSyncEnabled())
+                return;
+
+            await ProfileStore.GetInstance().CheckExistsAsync(m_sAvatarFile);
+        }
+
+        #endregion
+
+
+
+
+
+        private void UpdateSkin()
+        {
+            m_menuItem14.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString257());
+            m_menuItem11.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString258());
+            m_menuItem18.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString259());
+            m_menuItem19.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString260());
+            m_menuItem20.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString261());
+            m_menuItem12.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString262());
+            m_menuItem10.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString263());
+            m_menuItem16.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString264());
+            m_menuItem15.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString265());
+            m_menuItem8.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString266());
+            m_menuItem9.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString267());
+            m_menuItem13.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString268());
+            m_menuItem17.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString269());
+            m_menuItem31.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString270());
+            m_menuItem33.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString271());
+            m_menuItem7.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString272());
+        }
+
+
+
+
+        // 更新当前输入设备
+        private void UpdateAudioDevice()
+        {
+            string sTempAudio = StringTable.GetString62();
+            if (AudioSettings.GetInstance().TryGetDeviceName(ref sTempAudio))
+            {
+                m_audioDevice.Text = sTempAudio;
+                m_audioDevice.ForeColor = SystemColors.ControlText;
+                m_audioInstall.Visible = false;
+            }
+            else
+            {
+                m_audioDevice.ForeColor = Color.Red;
+                m_audioDevice.Text = AudioSettings.GetInstance().GetResourceString(StringTable.GetString229());
+                m_audioInstall.Visible = true;
+            }
+        }
+
+        // 更新当前视频设备
+        private void UpdateVideoDevice()
+        {
+            string sTempAudio = StringTable.GetString62();
+            if (AudioSettings.GetInstance().TryGetName(ref sTempAudio))
+            {
+                m_videoDevice.Text = sTempAudio;
+                m_videoDevice.ForeColor = SystemColors.ControlText;
+                m_videoInstall.Visible = false;
+            }
+            else
+            {
+                m_videoDevice.ForeColor = Color.Red;
+                m_videoDevice.Text = AudioSettings.GetInstance().GetResourceString(StringTable.GetString245());
+                m_videoInstall.Visible = true;
+            }
+        }
+
+
+
+
+
+        /// <summary>
+        /// Resets the device choice to its first entry and rebuilds the dependent option list,
+        /// leaving the form in the stopped state.
+        /// </summary>
+        private void UpdateAudioArg()
+        {
+            m_audioDeviceList.Items.Clear();
+            string sItem0 = AudioSettings.GetInstance().GetResourceString(StringTable.GetString273());
+            string sItem1 = AudioSettings.GetInstance().GetResourceString(StringTable.GetString274());
+            m_audioDeviceList.Items.Add(sItem0);
+            m_audioDeviceList.Items.Add(sItem1);
+            m_audioDeviceList.SelectedIndex = 0;
+
+            AudioControlVisible(ToggleState.Off);
+
+            UpdateAudioMode();
+            UpdateUIEnableStatus(true);
+        }
+
+        /// <summary>
+        /// Rebuilds the option list for the current device choice. Choice 0 gets one extra leading
+        /// entry, so every later option sits one index higher than it does for choice 1.
+        /// </summary>
+        private void UpdateAudioMode()
+        {
+            m_audioOption.Items.Clear();
+
+            var index = m_audioDeviceList.SelectedIndex;
+
+            if (index == 0)
+            {
+                string sItem0 = AudioSettings.GetInstance().GetResourceString(StringTable.GetString275());
+                m_audioOption.Items.Add(sItem0);
+            }
+
+
+            string sItem1 = AudioSettings.GetInstance().GetResourceString(StringTable.GetString276());
+            string sItem2 = AudioSettings.GetInstance().GetResourceString(StringTable.GetString277());
+            string sItem3 = AudioSettings.GetInstance().GetResourceString(StringTable.GetString278());
+
+            m_audioOption.Items.Add(sItem1);
+            m_audioOption.Items.Add(sItem2);
+            m_audioOption.Items.Add(sItem3);
+
+            // Selecting index 0 shows the first panel directly below, instead of waiting for the
+            // change handler. That panel is the Ultra panel for choice 0 and the Low panel for
+            // choice 1.
+            m_audioOption.SelectedIndex = 0;
+
+            if (index == 0)
+            {
+                AudioOptionVisible(QualityLevel.Ultra);
+            }
+            else
+            {
+                AudioOptionVisible(QualityLevel.Low);
+            }
+
+            UpdateUIEnableStatus(true);
+        }
+
+
+
+
+
+        /// <summary>
+        /// Only On shows the sound panel. Off and every other value show the audio control panel,
+        /// and the value is stored either way.
+        /// </summary>
+        private void AudioControlVisible(ToggleState Type)
+        {
+            if (Type == ToggleState.Off)
+            {
+                m_groupAudioControl.Visible = true;
+                m_groupSoundControl.Visible = false;
+            }
+            else if (Type == ToggleState.On)
+            {
+                m_groupAudioControl.Visible = false;
+                m_groupSoundControl.Visible = true;
+            }
+            else
+            {
+                m_groupAudioControl.Visible = true;
+                m_groupSoundControl.Visible = false;
+            }
+
+            m_sourceState = Type;
+        }
+
+        /// <summary>
+        /// Exactly one of the four option panels is visible after this call. Any value not listed
+        /// shows the Ultra panel.
+        /// </summary>
+        private void AudioOptionVisible(QualityLevel Type)
+        {
+            if (Type == QualityLevel.Ultra)
+            {
+                m_audioOptionGroupBox.Visible = true;
+                m_audioDeviceMode.Visible = false;
+                m_groupBoxCapture.Visible = false;
+                m_groupBoxControl.Visible = false;
+            }
+            else if (Type == QualityLevel.Low)
+            {
+                m_audioOptionGroupBox.Visible = false;
+                m_audioDeviceMode.Visible = true;
+                m_groupBoxCapture.Visible = false;
+                m_groupBoxControl.Visible = false;
+            }
+            else if (Type == QualityLevel.Medium)
+            {
+                m_audioOptionGroupBox.Visible = false;
+                m_audioDeviceMode.Visible = false;
+                m_groupBoxCapture.Visible = true;
+                m_groupBoxControl.Visible = false;
+            }
+            else if (Type == QualityLevel.High)
+            {
+                m_audioOptionGroupBox.Visible = false;
+                m_audioDeviceMode.Visible = false;
+                m_groupBoxCapture.Visible = false;
+                m_groupBoxControl.Visible = true;
+            }
+            else
+            {
+                m_audioOptionGroupBox.Visible = true;
+                m_audioDeviceMode.Visible = false;
+                m_groupBoxCapture.Visible = false;
+                m_groupBoxControl.Visible = false;
+            }
+
+            m_optionLevel = Type;
+        }
+
+
+
+
+        /// <summary>
+        /// Sizes 1, 2 and 3 pick the small, medium and large image sets. Any other size uses 32 px
+        /// scaling with the small images.
+        /// </summary>
+        void AdjustMenuSizeAndPlaceDPI(int size)
+        {
+            switch (size)
+            {
+                case 1:
+                    m_menu.ImageScalingSize = new Size(16, 16);
+                    UpdateMenuResAndIcon(m_menuImagesSmall);
+                    UpdateMenuJPGAndIcon(m_menuImages2Small);
+                    UpdateMenuPNGAndIcon(m_menuImages3Small);
+                    break;
+
+                case 2:
+                    m_menu.ImageScalingSize = new Size(24, 24);
+                    UpdateMenuResAndIcon(m_menuImagesMedium);
+                    UpdateMenuJPGAndIcon(m_menuImages2Medium);
+                    UpdateMenuPNGAndIcon(m_menuImages3Medium);
+                    break;
+
+                case 3:
+                    m_menu.ImageScalingSize = new Size(32, 32);
+                    UpdateMenuResAndIcon(m_menuImagesLarge);
+                    UpdateMenuJPGAndIcon(m_menuImages2Large);
+                    UpdateMenuPNGAndIcon(m_menuImages3Large);
+                    break;
+
+                default:
+                    m_menu.ImageScalingSize = new Size(32, 32);
+                    UpdateMenuResAndIcon(m_menuImagesSmall);
+                    UpdateMenuJPGAndIcon(m_menuImages2Small);
+                    UpdateMenuPNGAndIcon(m_menuImages3Small);
+                    break;
+            }
+        }
+
+
+
+        /// <summary>
+        /// Each image index is fixed to one menu item, so every list passed in needs at least seven
+        /// images in this order.
+        /// </summary>
+        void UpdateMenuResAndIcon(ImageList list)
+        {
+            m_menuStart.Image = list.Images[0];
+            m_menuStop.Image = list.Images[1];
+            m_menuItem2.Image = list.Images[2];
+            m_menuItem4.Image = list.Images[3];
+            m_menuItem30.Image = list.Images[4];
+            m_menuItem32.Image = list.Images[5];
+            m_menuItem5.Image = list.Images[6];
+        }
+
+        void UpdateMenuPNGAndIcon(ImageList list)
+        {
+            m_menuItem22.Image = list.Images[0];
+            m_menuItem23.Image = list.Images[1];
+            m_menuItem25.Image = list.Images[2];
+            m_menuItem26.Image = list.Images[3];
+            m_menuItem27.Image = list.Images[4];
+            m_menuItem28.Image = list.Images[5];
+            m_menuItem29.Image = list.Images[6];
+        }
+
+        /// <summary>
+        /// Any size other than 1 or 2 uses the large 64 px toolbar set. The chosen list needs at
+        /// least six images.
+        /// </summary>
+        void AdjustToolBarSizeAndPlaceDPI(int size)
+        {
+            ImageList list = null;
+
+            if (size == 1)
+            {
+                m_tool.ImageScalingSize = new Size(32, 32);
+                list = m_toolImagesSmall;
+            }
+            else if (size == 2)
+            {
+                m_tool.ImageScalingSize = new Size(48, 48);
+                list = m_toolImagesMedium;
+            }
+            else if (size == 3)
+            {
+                m_tool.ImageScalingSize = new Size(64, 64);
+                list = m_toolImagesLarge;
+            }
+            else
+            {
+                m_tool.ImageScalingSize = new Size(64, 64);
+                list = m_toolImagesLarge;
+            }
+
+            m_toolStart.Image = list.Images[0];
+            m_toolStop.Image = list.Images[1];
+            m_toolButton2.Image = list.Images[2];
+            m_toolButton3.Image = list.Images[3];
+            m_toolButton4.Image = list.Images[4];
+            m_toolButton5.Image = list.Images[5];
+        }
+
+        void AdjustAboutSizeAndPlaceDPI(int sizer)
+        {
+        }
+
+        /// <summary>
+        /// Any size other than 1 or 2 uses the large image list for the monitor button.
+        /// </summary>
+        void AdjustMonitorControlSizeDPI(int size)
+        {
+            ImageList list;
+
+            if (size == 1)
+                list = m_imageListSmall;
+            else if (size == 2)
+                list = m_imageListMedium;
+            else if (size == 3)
+                list = m_imageListLarge;
+            else
+                list = m_imageListLarge;
+
+            btnMonitor.Image = list.Images[0];
+        }
+
+
+        /// <summary>
+        /// Passing true puts the form in the stopped state: Start is enabled, Stop is disabled, and
+        /// source inputs are editable. Passing false is the running state and locks them.
+        /// </summary>
+        private void UpdateUIEnableStatus(bool status)
+        {
+            if (status == true)
+            {
+                m_menuStart.Enabled = true;
+                m_menuStop.Enabled = false;
+
+                m_toolStart.Enabled = true;
+                m_toolStop.Enabled = false;
+
+                m_textBox2.Enabled = true;
+                m_btnBrowse2.Enabled = true;
+                m_textBox1.Enabled = true;
+                m_audioInputList.Enabled = true;
+                m_btnBrowse1.Enabled = true;
+                m_groupBoxAudioSource.Enabled = true;
+
+                string sTempPath = AudioSettings.GetInstance().GetResourceString(StringTable.GetString284());
+                m_btnSetting.Text = sTempPath;
+
+                m_checkBoxEffectsA.Enabled = true;
+                m_checkBoxEffectsB.Enabled = true;
+
+                // When stopped, the effect controls follow their check boxes. When running, they
+                // are forced off regardless of the boxes.
+                UpdateEffectsAEnabled(m_checkBoxEffectsA.Checked);
+                UpdateEffectsBEnabled(m_checkBoxEffectsB.Checked);
+            }
+            else
+            {
+                m_menuStart.Enabled = false;
+                m_menuStop.Enabled = true;
+
+                m_toolStart.Enabled = false;
+                m_toolStop.Enabled = true;
+
+                m_textBox2.Enabled = false;
+                m_btnBrowse2.Enabled = false;
+                m_textBox1.Enabled = false;
+                m_audioInputList.Enabled = false;
+                m_btnBrowse1.Enabled = false;
+                m_groupBoxAudioSource.Enabled = false;
+
+                string sTempPath = AudioSettings.GetInstance().GetResourceString(StringTable.GetString285());
+                m_btnSetting.Text = sTempPath;
+
+                m_checkBoxEffectsA.Enabled = false;
+                m_checkBoxEffectsB.Enabled = false;
+
+                UpdateEffectsAEnabled(false);
+                UpdateEffectsBEnabled(false);
+            }
+
+            // The sync offset slider stays enabled in both states.
+            m_tbSyncOffset.Enabled = true;
+        }
+
+        private void UpdateEffectsAEnabled(bool bShow)
+        {
+            if (bShow == true)
+            {
+                m_labelEffectsA.Enabled = true;
+                m_btnEffectsA.Enabled = true;
+            }
+            else
+            {
+                m_labelEffectsA.Enabled = false;
+                m_btnEffectsA.Enabled = false;
+            }
+        }
+
+        private void UpdateEffectsBEnabled(bool bShow)
+        {
+            if (bShow == true)
+            {
+                m_labelEffectsB.Enabled = true;
+                m_btnEffectsB.Enabled = true;
+            }
+            else
+            {
+                m_labelEffectsB.Enabled = false;
+                m_btnEffectsB.Enabled = false;
+            }
+        }
+
+
+
+
+        // 更新视频转场列表的名字
+        private void UpdateEffectListName()
+        {
+            string Text = StringTable.GetString62();
+            Text = PackageBackgroundEffectPath(m_TransEffectsA);
+            m_labelEffectsA.Text = Text;
+
+            Text = PackageBackgroundEffectPath(m_TransEffectsB);
+            m_labelEffectsB.Text = Text;
+        }
+
+        private void ShowSettings()
+        {
+            new FormSettings().ShowDialog();
+        }
+
+        public int ShutdownApp()
+        {
+            AudioSettings.GetInstance().Shutdown();
+            return 0;
+        }
+
+        /// <summary>
+        /// Returns true when the action must be blocked because an unlicensed trial has expired.
+        /// Answering Yes also shuts the app down. A licensed copy is never blocked.
+        /// </summary>
+        private bool StopProductAuthorization()
+        {
+            if (AudioSettings.GetInstance().IsLicensed())
+                return false;
+
+            if (AudioSettings.GetInstance().IsTrialExpired())
+            {
+                string sCaption = AudioSettings.GetInstance().GetCaption();
+                string sMessage1 = AudioSettings.GetInstance().GetResourceString(StringTable.GetString286());
+                string sMessage2 = AudioSettings.GetInstance().GetResourceString(StringTable.GetString287());
+
+                if (MessageBox.Show(string.Concat(sMessage1, Environment.NewLine, Environment.NewLine, sMessage2), sCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                {
+                    AudioSettings.GetInstance().Shutdown();
+                }
+
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// The device label is refreshed after the dialog closes, so a new install shows up without
+        /// a restart.
+        /// </summary>
+        private void InstallAudioDevice()
+        {
+            new FormInstallAudioDevice().ShowDialog();
+            UpdateAudioDevice();
+        }
+
+        private void InstallVideoDevice()
+        {
+            new FormInstallVideoDevice().ShowDialog();
+            UpdateVideoDevice();
+        }
+
+        /// <summary>
+        /// Reminds the user to renew only when licensed. The later of the licence and trial
+        /// expiries decides whether the reminder shows.
+        /// </summary>
+        public void CheckTrialExpiry()
+        {
+            if (AudioSettings.GetInstance().IsLicensed())
+            {
+                long nLicenseLeft = AudioSettings.GetInstance().GetLicenseSecondsLeft();
+                long nTrialLeft = AudioSettings.GetInstance().GetTrialSecondsLeft();
+                long nLeft = nLicenseLeft;
+                // The larger remaining time wins. With 100 000 licence seconds left and 900 000
+                // trial seconds left, nLeft is 900 000.
+                if (nTrialLeft > nLeft)
+                    nLeft = nTrialLeft;
+
+                // ReminderDays is turned into seconds. If it were 7, the threshold would be 7 * 86
+                // 400 = 604 800 seconds, and anything under that asks the user about renewal.
+                if (nLeft < AudioSettings.ReminderDays * 24 * 60 * 60)
+                {
+                    string sCaption = AudioSettings.GetInstance().GetCaption();
+                    if (MessageBox.Show(AudioSettings.GetInstance().GetResourceString(StringTable.GetString31()), sCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                    {
+                        AudioSettings.GetInstance().Renew();
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Only endpoints whose name does not contain the virtual device tag are listed, compared
+        /// case-insensitively, so the tool's own virtual input never shows as a source.
+        /// </summary>
+        private void LoadAudioInputs(string sSelected)
+        {
+            m_audioEndPoints.Clear();
+            foreach (KeyValuePair<string, string> pair in AudioMixer.Instance().GetInputEndPoints(1))
+            {
+                string sId = pair.Key;
+                string sName = pair.Value;
+                if (!sName.Contains(AudioSettings.VirtualDeviceTag, StringComparison.OrdinalIgnoreCase))
+                {
+                    SessionInfo info = new SessionInfo();
+                    // PrimaryText holds the endpoint id used for matching, and SecondaryText holds
+                    // the name shown in the list.
+                    info.PrimaryText = sId;
+                    info.SecondaryText = sName;
+                    m_audioEndPoints.Add(info);
+                }
+            }
+
+            FillAudioInputList(sSelected);
+        }
+
+        /// <summary>
+        /// Keeps the selected endpoint when its id is found. Otherwise the first entry is selected,
+        /// and an empty list is left with no selection.
+        /// </summary>
+        private void FillAudioInputList(string sSelected)
+        {
+            int nSelect = -1;
+            m_audioInputList.Items.Clear();
+            foreach (SessionInfo info in m_audioEndPoints)
+            {
+                int nIndex = m_audioInputList.Items.Add(info.SecondaryText);
+                if (sSelected == info.PrimaryText)
+                    nSelect = nIndex;
+            }
+
+            // A match at index 0 is not taken here. It still ends up at index 0 through the
+            // fallback below, so the result is the same.
+            if (nSelect > 0)
+            {
+                m_audioInputList.SelectedIndex = nSelect;
+                return;
+            }
+
+            if (m_audioInputList.Items.Count > 0)
+                m_audioInputList.SelectedIndex = 0;
+        }
+
+        /// <summary>
+        /// Builds one entry per item. An item with an empty-looking note uses the label-only
+        /// format, and any other item uses the label-and-note format.
+        /// </summary>
+        private string PackageEffectPath(List<UpdateItem> items)
+        {
+            string sAllEffect = StringTable.GetString62();
+            foreach (var item in items)
+            {
+                string sEffect = item.Label;
+                var Effect = item.Note;
+
+                string szEffect = StringTable.GetString62();
+                if (Effect == StringTable.GetString62())
+                {
+                    szEffect = string.Format(StringTable.GetString95(), sEffect);
+                }
+                else
+                {
+                    szEffect = string.Format(StringTable.GetString288(), sEffect, Effect);
+                }
+
+                sAllEffect += StringTable.GetString289() + szEffect;
+            }
+
+            // Only commas at the two ends are removed. Separators between entries are kept.
+            sAllEffect = sAllEffect.Trim(',');
+            return sAllEffect;
+        }
+
+        /// <summary>
+        /// Joins the headings and notes of the items into one display string. An empty list gives
+        /// the starting string.
+        /// </summary>
+        string PackageBackgroundEffectPath(List<UpdateItem> items)
+        {
+            string sAllEffect = StringTable.GetString62();
+            foreach (var item in items)
+            {
+                string sEffect = item.Heading;
+
+                string szEffect;
+                szEffect = string.Format(StringTable.GetString290(), sEffect, item.Note);
+
+                // A separator is added before every entry, so the string begins with one.
+                sAllEffect += StringTable.GetString291() + szEffect;
+            }
+
+            // Trimming by characters strips the leading separator. It also removes any '-', '>' or
+            // space at the very ends of the first heading or the last note.
+            char[] replaceChars = new char[] { '-', '>', ' ' };
+            sAllEffect = sAllEffect.Trim(replaceChars);
+            return sAllEffect;
+        }
+
+
+
+
+        /// <summary>
+        /// UI state and timers are reset only after a full release. On any failure the form stays
+        /// in the running state and the code is shown to the user.
+        /// </summary>
+        private void StopProduct()
+        {
+            int result = 0;
+
+            result = ReleaseCamera();
+            if (result == 0)
+            {
+                m_bStarting = false;
+
+                UpdateUIEnableStatus(true);
+
+                m_timerPreview.Enabled = false;
+
+                m_audioLevelView.Clear();
+                m_videoPreviewView.Reset();
+
+                m_timerMonitor.Enabled = false;
+
+                ClearPreview();
+                return;
+            }
+
+            string sMessage = string.Format(AudioSettings.GetInstance().GetResourceString(StringTable.GetString297()), result);
+            AudioSettings.GetInstance().ShowMessage(sMessage);
+        }
+
+        private int ReleaseCamera()
+        {
+            var Handle = m_hCameraManager;
+
+            // With no camera manager handle there is nothing to release, and -1 is returned.
+            // StopProduct then reports it like any other failure code.
+            if (Handle == IntPtr.Zero)
+                return -1;
+
+            int result = 0;
+
+            result = VirtualCameraApi.StopCamera(Handle);
+            if (result != 0) return result;
+
+            result = VirtualCameraApi.CloseCamera(Handle);
+            if (result != 0) return result;
+
+            result = VirtualCameraApi.UninitializeCamera(Handle);
+            if (result != 0) return result;
+
+            result = VirtualCameraApi.FreeCameraManager(Handle);
+            if (result != 0) return result;
+
+            result = VirtualCameraApi.ClearDeviceBuffer();
+            if (result != 0) return result;
+
+            return 0;
+        }
+
+
+
+
+        private void ApplyVideoModeSelect(object state)
+        {
+        }
+
+
+
+
+
+        #region 制作中广播接口
+        private void m_audioDevice_Select(int Index, long w, long l)
+        {
+            // This may be called from a non-UI thread, so the work is posted and not run here.
+            // Post returns at once and the handler runs later on the UI thread.
+            if (m_syncContext != null)
+            {
+                m_syncContext.Post(new SendOrPostCallback(ApplyAudioDeviceSelect), (object)Index);
+            }
+        }
+
+        private void m_videoDevice_Select(int action)
+        {
+            if (m_syncContext != null)
+            {
+                m_syncContext.Post(new SendOrPostCallback(ApplyVideoDeviceSelect), (object)action);
+            }
+        }
+
+        private void m_audioMode_Select(int Index, long w, long l)
+        {
+            if (m_syncContext != null)
+            {
+                m_syncContext.Post(new SendOrPostCallback(ApplyAudioModeSelect), (object)Index);
+            }
+        }
+
+        private void m_videoMode_Select(int action)
+        {
+            if (m_syncContext != null)
+            {
+                m_syncContext.Post(new SendOrPostCallback(ApplyVideoModeSelect), (object)action);
+            }
+        }
+
+        /// <summary>
+        /// Maps the option index to a panel. The mapping must follow the item order built in
+        /// UpdateAudioMode: choice 0 maps 0..3 to Ultra, Low, Medium and High, and choice 1 maps
+        /// 0..2 to Low, Medium and High.
+        /// </summary>
+        private void m_audioOption_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            // This stays Low when the device choice is neither 0 nor 1.
+            QualityLevel m_vGOption = QualityLevel.Low;
+
+
+            int nIndex = m_audioDeviceList.SelectedIndex;
+
+            if (nIndex == 0)
+            {
+                int nHotSelect = m_audioOption.SelectedIndex;
+
+                if (nHotSelect == 0)
+                    m_vGOption = QualityLevel.Ultra;
+                else if (nHotSelect == 1)
+                    m_vGOption = QualityLevel.Low;
+                else if (nHotSelect == 2)
+                    m_vGOption = QualityLevel.Medium;
+                else if (nHotSelect == 3)
+                    m_vGOption = QualityLevel.High;
+                else
+                    m_vGOption = QualityLevel.Low;
+            }
+            else if (nIndex == 1)
+            {
+                int nHotSelect = m_audioOption.SelectedIndex;
+
+                if (nHotSelect == 0)
+                    m_vGOption = QualityLevel.Low;
+                else if (nHotSelect == 1)
+                    m_vGOption = QualityLevel.Medium;
+                else if (nHotSelect == 2)
+                    m_vGOption = QualityLevel.High;
+                else
+                    m_vGOption = QualityLevel.Low;
+            }
+
+            AudioOptionVisible(m_vGOption);
+        }
+
+        #endregion
+
+
+
+
+
+
+        private void FormMain_DpiChanged(object sender, DpiChangedEventArgs e)
+        {
+            AdjustDpi();
+        }
+
+        private void menuStart_Click(object sender, System.EventArgs e)
+        {
+            StartProduct();
+        }
+
+        private void menuStop_Click(object sender, System.EventArgs e)
+        {
+            StopProduct();
+        }
+
+        private void menuSettings_Click(object sender, System.EventArgs e)
+        {
+            ShowSettings();
+        }
+
+        private void menuRegister_Click(object sender, System.EventArgs e)
+        {
+            ShowRegistration();
+        }
+
+        private void menuPurchase_Click(object sender, System.EventArgs e)
+        {
+            ShowPurchase();
+        }
+
+        private void menuCommand1_Click(object sender, System.EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand1();
+        }
+
+        private void toolStart_Click(object sender, System.EventArgs e)
+        {
+            StartProduct();
+        }
+
+        private void toolStop_Click(object sender, System.EventArgs e)
+        {
+            StopProduct();
+        }
+
+        private void menuExit_Click(object sender, System.EventArgs e)
+        {
+            base.Close();
+        }
+
+        private void toolSettings_Click(object sender, System.EventArgs e)
+        {
+            ShowSettings();
+        }
+
+        /// <summary>
+        /// A failure to launch the browser is ignored, so the menu command never raises an error.
+        /// </summary>
+        private void menuWebsite_Click(object sender, System.EventArgs e)
+        {
+            try
+            {
+                System.Diagnostics.Process.Start(StringTable.GetString301(), StringTable.GetString302());
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+            }
+        }
+
+        private void menuCommand2_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand2();
+        }
+
+        private void menuCommand3_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand3();
+        }
+
+        private void menuCommand4_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand4();
+        }
+
+        private void menuCommand5_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand5();
+        }
+
+        private void menuCommand6_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand6();
+        }
+
+        private void menuCommand7_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand7();
+        }
+
+        private void menuCommand8_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand8();
+        }
+
+        private void menuCommand9_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand9();
+        }
+
+        private void menuCommand10_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand10();
+        }
+
+        private void menuCommand11_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand11();
+        }
+
+        private void menuCommand12_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand12();
+        }
+
+        private void menuCommand13_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand13();
+        }
+
+        private void menuCommand14_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand14();
+        }
+
+        private void menuCommand15_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand15();
+        }
+
+        private void menuShutdown_Click(object sender, EventArgs e)
+        {
+            ShutdownApp();
+        }
+
+        private void toolRegister_Click(object sender, EventArgs e)
+        {
+            ShowRegistration();
+        }
+
+        private void toolPurchase_Click(object sender, EventArgs e)
+        {
+            ShowPurchase();
+        }
+
+        private void toolCommand15_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand15();
+        }
+
+        private void menuCommand16_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand16();
+        }
+
+        private void toolCommand1_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand1();
+        }
+
+        private void CheckAndUpdateProduct(object sender, EventArgs e)
+        {
+            RunCaptureAsync(true);
+        }
+
+        /// <summary>
+        /// One button toggles start and stop. The authorization check runs first, so an expired
+        /// trial can neither start nor stop the camera from here.
+        /// </summary>
+        private void m_btnSetting_Click(object sender, EventArgs e)
+        {
+            if (StopProductAuthorization())
+                return;
+
+            if (m_bStarting == true)
+                StopProduct();
+            else
+                StartProduct();
+        }
+
+
+
+
+        private void m_audioInstall_Click(object sender, EventArgs e)
+        {
+            InstallAudioDevice();
+        }
+
+        private void menuInstallAudio_Click(object sender, EventArgs e)
+        {
+            InstallAudioDevice();
+        }
+
+        private void btnMonitor_Click(object sender, EventArgs e)
+        {
+            ToggleMonitor();
+        }
+
+        private void menuCommand17_Click(object sender, EventArgs e)
+        {
+            AudioSettings.GetInstance().RunCommand17();
+        }
+
+        /// <summary>
+        /// Unknown indexes are treated as choice 0. The option list is rebuilt after the panel
+        /// switch, so the option panels match the new choice.
+        /// </summary>
+        private void AudioDeviceList_Click(object sender, EventArgs e)
+        {
+            int nIndex = m_audioDeviceList.SelectedIndex;
+
+            if (nIndex == 0)
+            {
+                AudioControlVisible(ToggleState.Off);
+            }
+            else if (nIndex == 1)
+            {
+                AudioControlVisible(ToggleState.On);
+            }
+            else
+            {
+                AudioControlVisible(ToggleState.Off);
+            }
+
+            UpdateAudioMode();
+        }
+
+        private void m_videoInstall_Click(object sender, EventArgs e)
+        {
+            InstallVideoDevice();
+        }
+
+        private void menuInstallVideo_Click(object sender, EventArgs e)
+        {
+            InstallVideoDevice();
+        }
+
+        private void m_checkBoxEffectsA_CheckStateChanged(object sender, EventArgs e)
+        {
+            UpdateEffectsAEnabled(m_checkBoxEffectsA.Checked);
+        }
+
+        private void m_checkBoxEffectsB_CheckStateChanged(object sender, EventArgs e)
+        {
+            UpdateEffectsBEnabled(m_checkBoxEffectsB.Checked);
+        }
+
+        /// <summary>
+        /// The dialog edits the list it is given, and whatever the dialog exposes afterwards
+        /// replaces the field. The label is refreshed even when the dialog was cancelled.
+        /// </summary>
+        private void EditEffectsA_Click(object sender, EventArgs e)
+        {
+            FormEffectsManager effectManager = new FormEffectsManager();
+            effectManager.EffectKind = UpdateSources.SecondGroupKind;
+            effectManager.Effects = m_TransEffectsA;
+            effectManager.ShowDialog();
+            m_TransEffectsA = effectManager.Effects;
+            UpdateEffectListName();
+        }
+
+        /// <summary>
+        /// Same flow as effects A, but with the other effect kind and list.
+        /// </summary>
+        private void EditEffectsB_Click(object sender, EventArgs e)
+        {
+            FormEffectsManager TransWindow = new FormEffectsManager();
+            TransWindow.EffectKind = UpdateSources.FirstGroupKind;
+            TransWindow.Effects = m_TransEffectsB;
+            TransWindow.ShowDialog();
+            m_TransEffectsB = TransWindow.Effects;
+            UpdateEffectListName();
+        }
+
+        private void NoOp_Click(object sender, EventArgs e)
+        {
+
+        }
+
+        private void m_btnRefreshAudio_Click(object sender, EventArgs e)
+        {
+            LoadAudioInputs(StringTable.GetString62());
+        }
+
+        /// <summary>
+        /// Disposes the designer components before the base form.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+    }
+}
