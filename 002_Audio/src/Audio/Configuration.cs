@@ -11,7 +11,7 @@ namespace Audio
 
     public enum QualityLevel
     {
-        Default, Low, Medium, High
+        Default, Low, Medium, High, Ultra = Default
     }
 
     internal partial class AudioSettings : GTAppConfiguration
@@ -427,7 +427,7 @@ namespace Audio
                     // Every matching endpoint overwrites device_name, so the last match wins; when
                     // none matches the caller's value is left as passed in, yet the method still
                     // returns true.
-                    if(value.Contains(AudioDeviceNameFilter, StringComparison.OrdinalIgnoreCase) == true)
+                    if(value.IndexOf(AudioDeviceNameFilter, StringComparison.OrdinalIgnoreCase) >= 0)
                     {
                         device_name = value;
                     }
@@ -457,7 +457,7 @@ namespace Audio
 
                     // As with audio, the last camera whose friendly name contains the filter wins,
                     // and a true result does not guarantee camera_name was set.
-                    if(name.Contains(CameraNameFilter, StringComparison.OrdinalIgnoreCase) == true)
+                    if(name.IndexOf(CameraNameFilter, StringComparison.OrdinalIgnoreCase) >= 0)
                     {
                         camera_name = name;
                     }

@@ -21,8 +21,6 @@ namespace Audio
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            // The dialog scales to the system DPI at startup.
-            Application.SetHighDpiMode(HighDpiMode.SystemAware);
         }
     }
 }

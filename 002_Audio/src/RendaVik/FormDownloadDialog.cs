@@ -1,8 +1,10 @@
 using System;
 using System.ComponentModel;
+using System.IO;
 using System.Net;
 using System.Windows.Forms;
 using App;
+using Audio;
 
 namespace RendaVik;
 
@@ -55,6 +57,62 @@ public partial class FormDownloadDialog : Form
 			{
 				base.DialogResult = DialogResult.OK;
 			}
+		}
+	}
+
+	/// <summary>
+	/// Downloads the address into a file of the same name in the temporary folder, moving the
+	/// progress bar and the message as bytes arrive. Returns 0 once the whole file is written;
+	/// otherwise the reason stays in the message and the partial file is removed.
+	/// </summary>
+	private int DownloadFile(string url)
+	{
+		string file = Path.Combine(Path.GetTempPath(), Path.GetFileName(new Uri(url).LocalPath));
+		long done = 0;
+		long total = -1;
+		try
+		{
+			request = (HttpWebRequest)WebRequest.Create(url);
+			response = (HttpWebResponse)request.GetResponse();
+			total = response.ContentLength;
+			byte[] buffer = new byte[AudioSettings.GetInstance().GetDefaultBufferSize()];
+			using (Stream input = response.GetResponseStream())
+			using (FileStream output = File.Create(file))
+			{
+				int read;
+				while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+				{
+					output.Write(buffer, 0, read);
+					done += read;
+					if (total > 0)
+					{
+						prgbarProgress.Value = (int)Math.Min(100, done * 100 / total);
+					}
+					lblMessage.Text = string.Format(AudioSettings.GetInstance().GetResourceString("DownloadProgress"), done, total);
+					// Lets the Stop button be clicked while the transfer runs.
+					Application.DoEvents();
+				}
+			}
+			if (total >= 0 && done != total)
+			{
+				throw new IOException(AudioSettings.GetInstance().GetResourceString("DownloadIncomplete"));
+			}
+			lblMessage.Text = string.Format(AudioSettings.GetInstance().GetResourceString("DownloadComplete"), file);
+			return 0;
+		}
+		catch (Exception ex) when (ex is WebException || ex is IOException || ex is ObjectDisposedException)
+		{
+			if (File.Exists(file))
+			{
+				File.Delete(file);
+			}
+			lblMessage.Text = ex.Message;
+			return 1;
+		}
+		finally
+		{
+			response?.Close();
+			response = null;
 		}
 	}
 

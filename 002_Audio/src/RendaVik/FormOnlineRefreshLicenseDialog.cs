@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using App;
+using Audio;
 
 namespace RendaVik;
 
@@ -27,6 +28,15 @@ public partial class FormOnlineRefreshLicenseDialog : Form
 	{
 		base.DialogResult = DialogResult.OK;
 		Close();
+	}
+
+	private void FormOnlineRefreshLicenseDialog_Paint(object sender, PaintEventArgs e)
+	{
+		if (refreshPending)
+		{
+			refreshPending = false;
+			txtContent.Text = AudioSettings.GetInstance().AskLicenseServer("refresh");
+		}
 	}
 
 	private void FormOnlineRefreshLicenseDialog_Load(object sender, EventArgs e)

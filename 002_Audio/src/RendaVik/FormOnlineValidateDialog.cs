@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using App;
+using Audio;
 
 namespace RendaVik;
 
@@ -26,6 +27,15 @@ public partial class FormOnlineValidateDialog : Form
 	private void FormOnlineValidateDialog_Load(object sender, EventArgs e)
 	{
 		validatePending = true;
+	}
+
+	private void FormOnlineValidateDialog_Paint(object sender, PaintEventArgs e)
+	{
+		if (validatePending)
+		{
+			validatePending = false;
+			txtContent.Text = AudioSettings.GetInstance().AskLicenseServer("validate");
+		}
 	}
 
 	private void BtnClose_Click(object sender, EventArgs e)

@@ -6,8 +6,24 @@ using Audio;
 
 namespace RendaVik;
 
+/// <summary>
+/// What the update manifest offers.
+/// </summary>
+public class UpdateInfo
+{
+	public string Version;
+
+	public string ReleaseNote;
+
+	public string DownloadUrl;
+
+	public string Page;
+}
+
 public partial class FormUpdateDialog : Form
 {
+	public UpdateInfo updateInfo;
+
 	private IContainer components;
 
 	private Label lblInfo;
@@ -57,6 +73,12 @@ public partial class FormUpdateDialog : Form
 		{
 			Close();
 		}
+	}
+
+	private void BtnUrlUpdate_Click(object sender, EventArgs e)
+	{
+		AudioSettings.GetInstance().OpenPage(updateInfo.Page);
+		Close();
 	}
 
 	private void BtnCancel_Click(object sender, EventArgs e)

@@ -71,6 +71,17 @@ public partial class FormEffectsManager : Form
         }
     }
 
+    /// <summary>
+    /// Fits the three columns to the list's width: a narrow index, then title and note.
+    /// </summary>
+    private void ControlUpdateLayout()
+    {
+        int width = listView_Items.ClientSize.Width;
+        columnHeader_Index.Width = width / 8;
+        columnHeader_Title.Width = width * 3 / 8;
+        columnHeader_Info.Width = width - columnHeader_Index.Width - columnHeader_Title.Width;
+    }
+
     #region Event
 
     private void FormLoaded(object? sender, EventArgs e)
@@ -225,7 +236,6 @@ public partial class FormEffectsManager : Form
         MaximizeBox = false;
         Name = StringTable.GetString225();
         Load += FormLoaded;
-        DpiChanged += InDpiChanged;
         ResumeLayout(false);
     }
 }

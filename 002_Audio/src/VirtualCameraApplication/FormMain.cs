@@ -33,9 +33,9 @@ namespace VirtualCameraApplication
         private byte[] m_previewBuffer;
         private List<DefaultUpdateItem> m_defaultItems;
         private List<ExtendedUpdateItem> m_extendedItems;
-        private List<SessionInfo> m_audioEndPoints;
-        private List<UpdateItem> m_TransEffectsA;
-        private List<UpdateItem> m_TransEffectsB;
+        private List<SessionInfo> m_audioEndPoints = new List<SessionInfo>();
+        private List<UpdateItem> m_TransEffectsA = new List<UpdateItem>();
+        private List<UpdateItem> m_TransEffectsB = new List<UpdateItem>();
         private SynchronizationContext m_syncContext;
         private VirtualCameraApi.TransferProgressCallback m_audioComboSyncOwner;
         private VirtualCameraApi.TransferCompleteCallback m_audioOptionSyncOwner;
@@ -193,11 +193,11 @@ namespace VirtualCameraApplication
 
             m_bBusy = false;
 
-            m_audioLevelView.Initialize(StringTable.GetString54(), StringTable.GetString255());
-            m_audioLevelView.Clear();
+            m_audioLevelView.VerifyNames(StringTable.GetString54(), StringTable.GetString255());
+            m_audioLevelView.FillBlack();
 
-            m_videoPreviewView.Initialize(StringTable.GetString54(), StringTable.GetString256());
-            m_videoPreviewView.Reset();
+            m_videoPreviewView.VerifyNames(StringTable.GetString54(), StringTable.GetString256());
+            m_videoPreviewView.FillBlack();
 
             m_bStarted = true;
 
@@ -780,7 +780,7 @@ namespace VirtualCameraApplication
             {
                 string sId = pair.Key;
                 string sName = pair.Value;
-                if (!sName.Contains(AudioSettings.VirtualDeviceTag, StringComparison.OrdinalIgnoreCase))
+                if (sName.IndexOf(AudioSettings.VirtualDeviceTag, StringComparison.OrdinalIgnoreCase) < 0)
                 {
                     SessionInfo info = new SessionInfo();
                     // PrimaryText holds the endpoint id used for matching, and SecondaryText holds
@@ -896,8 +896,8 @@ namespace VirtualCameraApplication
 
                 m_timerPreview.Enabled = false;
 
-                m_audioLevelView.Clear();
-                m_videoPreviewView.Reset();
+                m_audioLevelView.FillBlack();
+                m_videoPreviewView.FillBlack();
 
                 m_timerMonitor.Enabled = false;
 
@@ -1327,6 +1327,103 @@ namespace VirtualCameraApplication
         private void m_btnRefreshAudio_Click(object sender, EventArgs e)
         {
             LoadAudioInputs(StringTable.GetString62());
+        }
+
+        private string GetTitle()
+        {
+            return AudioSettings.GetInstance().GetTitle();
+        }
+
+        /// <summary>
+        /// Picks size 1, 2 or 3 from the screen's DPI (up to 96, up to 144, above) and sizes the
+        /// menu, toolbar, about and monitor images by it.
+        /// </summary>
+        private void AdjustDpi()
+        {
+            float dpi;
+            using (Graphics graphics = CreateGraphics())
+            {
+                dpi = graphics.DpiX;
+            }
+            int size = dpi <= 96 ? 1 : dpi <= 144 ? 2 : 3;
+            AdjustMenuSizeAndPlaceDPI(size);
+            AdjustToolBarSizeAndPlaceDPI(size);
+            AdjustAboutSizeAndPlaceDPI(size);
+            AdjustMonitorControlSizeDPI(size);
+        }
+
+        void UpdateMenuJPGAndIcon(ImageList list)
+        {
+            m_menuItem11.Image = list.Images[0];
+            m_menuItem14.Image = list.Images[1];
+            m_menuItem7.Image = list.Images[2];
+            m_menuItem8.Image = list.Images[3];
+            m_menuItem9.Image = list.Images[4];
+            m_menuItem10.Image = list.Images[5];
+            m_menuItem12.Image = list.Images[6];
+        }
+
+        /// <summary>
+        /// The guide link shows while a virtual device is still to be installed.
+        /// </summary>
+        private void SwitchGuideChange()
+        {
+            m_linkLabel.Visible = m_audioDevice.ForeColor == Color.Red || m_videoDevice.ForeColor == Color.Red;
+        }
+
+        private void ShowRegistration()
+        {
+            new RendaVik.FormOnlineValidateDialog().ShowDialog();
+        }
+
+        private void ShowPurchase()
+        {
+            AudioSettings.GetInstance().ShowPurchase();
+        }
+
+        private void StartProduct()
+        {
+            throw new NotImplementedException();
+        }
+
+        private void RunCaptureAsync(bool checkUpdate)
+        {
+            throw new NotImplementedException();
+        }
+
+        private void ToggleMonitor()
+        {
+            throw new NotImplementedException();
+        }
+
+        private void ClearPreview()
+        {
+            throw new NotImplementedException();
+        }
+
+        private void ApplyAudioDeviceSelect(object state)
+        {
+            throw new NotImplementedException();
+        }
+
+        private void ApplyVideoDeviceSelect(object state)
+        {
+            throw new NotImplementedException();
+        }
+
+        private void ApplyAudioModeSelect(object state)
+        {
+            throw new NotImplementedException();
+        }
+
+        private void m_timerPreview_Tick(object sender, EventArgs e)
+        {
+            throw new NotImplementedException();
+        }
+
+        private void m_timerMonitor_Tick(object sender, EventArgs e)
+        {
+            throw new NotImplementedException();
         }
 
         /// <summary>

@@ -63,6 +63,36 @@ namespace VirtualCameraApplication
             SetupDefaults();
         }
 
+        /// <summary>
+        /// Writes every control back to the settings. The screen value is written or removed only
+        /// when the user clicked its box; the crop is stored negative for the second direction.
+        /// </summary>
+        private void SaveSettings()
+        {
+            AudioSettings settings = AudioSettings.GetInstance();
+            settings.SetDuplicatedOptionValue(m_cDuplicatedOption.SelectedIndex);
+            settings.SetShowDemoAdvertisement(m_cCheckDemoAds.Checked);
+            settings.SetCaptureHandle(m_cCheckCaptureHandle.Checked);
+            settings.SetCaptureNvidia(m_cCheckCaptureNvidia.Checked);
+            settings.SetCaptureRemote(m_cCheckCaptureRemote.Checked);
+            settings.SetCaptureTrimming(m_cCheckTrimmimg.Checked);
+            if (m_bAccept)
+            {
+                if (m_cCheckCaptureScreen.Checked)
+                {
+                    Microsoft.Win32.Registry.SetValue(App.StringTable.GetString102(), App.StringTable.GetString103(), 1);
+                }
+                else
+                {
+                    string path = App.StringTable.GetString102().Substring(App.StringTable.GetString102().IndexOf('\\') + 1);
+                    using Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(path, true);
+                    key?.DeleteValue(App.StringTable.GetString103(), false);
+                }
+            }
+            int crop = (int)m_cCropHeight.Value;
+            settings.SetCurrentIndex(m_cCropDirection.SelectedIndex == 1 ? -crop : crop);
+        }
+
         private void UpdateCropState()
         {
         }
