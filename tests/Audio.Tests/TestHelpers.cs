@@ -1,3 +1,4 @@
+using System.Net;
 using System.Reflection;
 using Microsoft.Win32;
 using VirtualCameraApplication;
@@ -59,6 +60,111 @@ internal static class TestHelpers
     public static void Set(object target, string field, object value)
     {
         ((FieldInfo)Find(target.GetType(), field)).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// Runs open (which shows a modal window) while a timer hands each newest modal window to
+    /// answer: a non-null answer becomes that window's result and closes it. Returns the text of
+    /// each window answered (a message box's message, else the window's own text).
+    /// </summary>
+    public static List<string> WhileModal(Action open, Func<Form, DialogResult?> answer)
+    {
+        List<string> seen = new List<string>();
+        System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+        DateTime deadline = DateTime.Now.AddSeconds(20);
+        timer.Tick += (sender, e) =>
+        {
+            Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+            if (form == null)
+            {
+                return;
+            }
+            DialogResult? result = DateTime.Now > deadline ? DialogResult.Cancel : answer(form);
+            if (result != null)
+            {
+                FieldInfo message = form.GetType().GetField("msgbox_text", Members);
+                seen.Add(message != null ? (string)message.GetValue(form) : form.Text);
+                Button button = form.Controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == result.Value);
+                if (button != null)
+                {
+                    button.PerformClick();
+                }
+                else
+                {
+                    form.DialogResult = result.Value;
+                    form.Close();
+                }
+            }
+        };
+        timer.Start();
+        try
+        {
+            open();
+        }
+        finally
+        {
+            timer.Dispose();
+        }
+        return seen;
+    }
+
+    /// <summary>
+    /// A server on 127.0.0.1 that answers every request with the given status and body.
+    /// </summary>
+    public sealed class LocalServer : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+        public readonly string Address;
+        public readonly List<string> Requests = new List<string>();
+
+        public LocalServer(Func<string, (int Status, byte[] Body)> respond)
+        {
+            int port = new Random().Next(20000, 40000);
+            Address = "http://127.0.0.1:" + port + "/";
+            listener.Prefixes.Add(Address);
+            listener.Start();
+            Task.Run(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try
+                    {
+                        context = listener.GetContext();
+                    }
+                    catch (Exception)
+                    {
+                        return;
+                    }
+                    lock (Requests)
+                    {
+                        Requests.Add(context.Request.Url.AbsolutePath);
+                    }
+                    (int status, byte[] body) = respond(context.Request.Url.AbsolutePath);
+                    context.Response.StatusCode = status;
+                    context.Response.ContentLength64 = body.Length;
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            });
+        }
+
+        public LocalServer(string text) : this(path => (200, System.Text.Encoding.UTF8.GetBytes(text)))
+        {
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+    }
+
+    /// <summary>
+    /// Writes one of the program's settings.
+    /// </summary>
+    public static void Setting(string name, object value)
+    {
+        Registry.SetValue(@"HKEY_CURRENT_USER\Software\AudioVirtualCamera", name, value);
     }
 
     /// <summary>

@@ -69,6 +69,8 @@ namespace Audio
         {
             Text113 = App.StringTable.GetString113();
             Text114 = App.StringTable.GetString114();
+            // The trial counts from the first start: this keeps its time in the settings.
+            GetTrialSecondsLeft();
         }
 
         public static bool EnabledValue = false;
