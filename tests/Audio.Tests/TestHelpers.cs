@@ -114,15 +114,24 @@ internal static class TestHelpers
     public sealed class LocalServer : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
-        public readonly string Address;
+        public string Address { get; private set; }
         public readonly List<string> Requests = new List<string>();
 
         public LocalServer(Func<string, (int Status, byte[] Body)> respond)
         {
-            int port = new Random().Next(20000, 40000);
-            Address = "http://127.0.0.1:" + port + "/";
-            listener.Prefixes.Add(Address);
-            listener.Start();
+            for (Random random = new Random(); !listener.IsListening;)
+            {
+                Address = "http://127.0.0.1:" + random.Next(20000, 40000) + "/";
+                listener.Prefixes.Clear();
+                listener.Prefixes.Add(Address);
+                try
+                {
+                    listener.Start();
+                }
+                catch (HttpListenerException)
+                {
+                }
+            }
             Task.Run(() =>
             {
                 while (listener.IsListening)
@@ -143,7 +152,21 @@ internal static class TestHelpers
                     (int status, byte[] body) = respond(context.Request.Url.AbsolutePath);
                     context.Response.StatusCode = status;
                     context.Response.ContentLength64 = body.Length;
-                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    // Long bodies go out in pieces, as from a slow line.
+                    try
+                    {
+                        for (int sent = 0; sent < body.Length; sent += 65536)
+                        {
+                            context.Response.OutputStream.Write(body, sent, Math.Min(65536, body.Length - sent));
+                            if (body.Length > 65536)
+                            {
+                                Thread.Sleep(20);
+                            }
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
                     context.Response.Close();
                 }
             });
