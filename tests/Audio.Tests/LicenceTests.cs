@@ -62,6 +62,8 @@ public class LicenceTests
         Assert.Single(said);
         Assert.StartsWith(Text("TrialExpired"), said[0]);
         Assert.False(Get<bool>(main, "m_bStarting"));
+        Assert.Equal(said, WhileModal(() => Call(main, "menuStart_Click", main, EventArgs.Empty), form => DialogResult.No));
+        Assert.False(Get<bool>(main, "m_bStarting"));
 
         WhileModal(() => Call(main, "m_btnSetting_Click", main, EventArgs.Empty), form => DialogResult.Yes);
         bool ended = main.IsDisposed;

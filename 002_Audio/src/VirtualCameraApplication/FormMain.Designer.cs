@@ -161,6 +161,7 @@ namespace VirtualCameraApplication
             m_label4 = Place(new Label(), m_groupBoxCapture, "File:", 10, 25, 60, 20);
             m_textBox1 = Place(new TextBox(), m_groupBoxCapture, "", 70, 22, 250, 24);
             m_btnBrowse1 = Place(new Button(), m_groupBoxCapture, "Browse...", 325, 21, 85, 26);
+            m_btnBrowse1.Click += m_btnBrowse1_Click;
             m_label5 = Place(new Label(), m_groupBoxCapture, "Sound offset:", 10, 62, 90, 20);
             m_tbSyncOffset = Place(new TrackBar(), m_groupBoxCapture, "", 100, 55, 240, 45);
             m_tbSyncOffset.SetRange(-1000, 1000);
@@ -179,6 +180,7 @@ namespace VirtualCameraApplication
             m_label10 = Place(new Label(), m_groupAudioControl, "File:", 10, 25, 60, 20);
             m_textBox2 = Place(new TextBox(), m_groupAudioControl, "", 70, 22, 250, 24);
             m_btnBrowse2 = Place(new Button(), m_groupAudioControl, "Browse...", 325, 21, 85, 26);
+            m_btnBrowse2.Click += m_btnBrowse2_Click;
             m_label11 = Place(new Label(), m_groupAudioControl, "Volume:", 10, 62, 90, 20);
             m_trackBar2 = Place(new TrackBar(), m_groupAudioControl, "", 100, 55, 240, 45);
             m_trackBar2.SetRange(0, 100);
@@ -190,7 +192,7 @@ namespace VirtualCameraApplication
 
             m_btnSetting = Place(new Button(), m_groupBoxMain, "", 10, 380, 200, 40);
             m_btnSetting.Click += m_btnSetting_Click;
-            btnMonitor = Place(new Button(), m_groupBoxMain, "Monitor", 220, 380, 210, 40);
+            btnMonitor = Place(new Button(), m_groupBoxMain, "Monitor: off", 220, 380, 210, 40);
             btnMonitor.TextImageRelation = TextImageRelation.ImageBeforeText;
             btnMonitor.Click += btnMonitor_Click;
 

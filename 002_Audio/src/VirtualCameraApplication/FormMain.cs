@@ -29,7 +29,7 @@ namespace VirtualCameraApplication
         private int m_nPreviewWidth;
         private int m_nPreviewHeight;
         private int m_nPreviewFormat;
-        private int m_nAudioDataCount;
+        private int m_nAudioDataCount = 32;
         private byte[] m_previewBuffer;
         private List<DefaultUpdateItem> m_defaultItems;
         private List<ExtendedUpdateItem> m_extendedItems;
@@ -1381,49 +1381,182 @@ namespace VirtualCameraApplication
             AudioSettings.GetInstance().ShowPurchase();
         }
 
+        /// <summary>
+        /// Sends the chosen sources to the virtual devices. An unlicensed copy whose trial has
+        /// ended is refused. On a failure what was created is released, the code is shown and the
+        /// window stays stopped.
+        /// </summary>
         private void StartProduct()
         {
-            throw new NotImplementedException();
+            if (StopProductAuthorization())
+                return;
+
+            bool bSoundOnly = m_audioDeviceList.SelectedIndex == 1;
+            var Handle = VirtualCameraApi.CreateCameraManager(
+                bSoundOnly ? VirtualCameraApi.AlternateDeviceType : VirtualCameraApi.DefaultDeviceType,
+                bSoundOnly ? VirtualCameraApi.SecondaryCameraType : VirtualCameraApi.DefaultCameraType);
+
+            VirtualCameraApi.SetVideoTransferProgressCallback(Handle, m_videoComboSyncOwner);
+            VirtualCameraApi.SetVideoTransferCompleteCallback(Handle, m_videoOptionSyncOwner);
+            VirtualCameraApi.SetAudioTransferProgressCallback(Handle, m_audioComboSyncOwner);
+            VirtualCameraApi.SetAudioTransferCompleteCallback(Handle, m_audioOptionSyncOwner);
+
+            VirtualCameraApi.SetCaptureType(Handle, m_nCaptureType);
+            VirtualCameraApi.SetRecordMouse(Handle, m_bRecordMouse);
+            VirtualCameraApi.SetVideoEffectEnabled(Handle, m_checkBoxEffectsA.Checked, PackageEffectPath(m_TransEffectsA));
+            VirtualCameraApi.SetSoundEffectEnabled(Handle, m_checkBoxEffectsB.Checked, PackageEffectPath(m_TransEffectsB));
+
+            // The slider gives the sound's offset in milliseconds; the camera takes 100 ns units.
+            m_lAdjustmentPts = m_tbSyncOffset.Value * 10000L;
+            VirtualCameraApi.SetAdjustmentPts(Handle, m_lAdjustmentPts);
+
+            // The picture: the screen, the chosen video file, or none.
+            string sVideo = StringTable.GetString62();
+            int nVideoMode = VirtualCameraApi.NoCaptureMode;
+            if (m_optionLevel == QualityLevel.Ultra)
+            {
+                nVideoMode = VirtualCameraApi.PrimaryCaptureMode;
+            }
+            else if (m_optionLevel == QualityLevel.Medium)
+            {
+                sVideo = m_textBox1.Text;
+                nVideoMode = VirtualCameraApi.SecondaryCaptureMode;
+            }
+
+            // The sound: the chosen sound file, or else the selected microphone.
+            string sAudio = StringTable.GetString62();
+            int nAudioMode = VirtualCameraApi.PrimaryCaptureMode;
+            if (m_sourceState == ToggleState.Off && m_textBox2.Text.Length > 0)
+            {
+                sAudio = m_textBox2.Text;
+                nAudioMode = VirtualCameraApi.SecondaryCaptureMode;
+            }
+            else if (m_audioInputList.SelectedIndex >= 0)
+            {
+                sAudio = m_audioEndPoints[m_audioInputList.SelectedIndex].PrimaryText;
+            }
+
+            int result = VirtualCameraApi.InitializeCamera(Handle);
+            if (result == 0)
+                result = VirtualCameraApi.OpenCamera(Handle, sVideo, nVideoMode, sAudio, nAudioMode);
+            if (result == 0)
+                result = VirtualCameraApi.StartCamera(Handle, m_dOffsetX, m_dOffsetY, AudioSettings.DefaultWidth, AudioSettings.DefaultHeight);
+
+            if (result != 0)
+            {
+                VirtualCameraApi.CloseCamera(Handle);
+                VirtualCameraApi.UninitializeCamera(Handle);
+                VirtualCameraApi.FreeCameraManager(Handle);
+                m_hCameraManager = IntPtr.Zero;
+                string sMessage = string.Format(AudioSettings.GetInstance().GetResourceString(StringTable.GetString297()), result);
+                AudioSettings.GetInstance().ShowMessage(sMessage);
+                return;
+            }
+
+            m_hCameraManager = Handle;
+            m_bStarting = true;
+            UpdateUIEnableStatus(false);
+            m_timerPreview.Enabled = true;
         }
 
-        private void RunCaptureAsync(bool checkUpdate)
+        /// <summary>
+        /// Starts capture later on the UI thread, so the caller (the first paint) is not held up.
+        /// With bRefresh the device labels and the input list are brought up to date first.
+        /// </summary>
+        private void RunCaptureAsync(bool bRefresh)
         {
-            throw new NotImplementedException();
+            BeginInvoke(new Action(() =>
+            {
+                if (bRefresh)
+                {
+                    UpdateAudioDevice();
+                    UpdateVideoDevice();
+                    string sSelected = m_audioInputList.SelectedIndex >= 0 ? m_audioEndPoints[m_audioInputList.SelectedIndex].PrimaryText : StringTable.GetString62();
+                    LoadAudioInputs(sSelected);
+                }
+                if (m_bStarting == false)
+                    StartProduct();
+            }));
         }
 
         private void ToggleMonitor()
         {
-            throw new NotImplementedException();
+            m_timerMonitor.Enabled = !m_timerMonitor.Enabled;
+            btnMonitor.Text = AudioSettings.GetInstance().GetResourceString(m_timerMonitor.Enabled ? "MonitorOn" : "MonitorOff");
         }
 
         private void ClearPreview()
         {
-            throw new NotImplementedException();
+            if (m_previewBuffer != null)
+                Array.Clear(m_previewBuffer, 0, m_previewBuffer.Length);
+            if (m_audioDisplayData != null)
+                Array.Clear(m_audioDisplayData, 0, m_audioDisplayData.Length);
+            m_labelStatus.Text = StringTable.GetString62();
         }
 
         private void ApplyAudioDeviceSelect(object state)
         {
-            throw new NotImplementedException();
+            m_labelStatus.Text = string.Format(AudioSettings.GetInstance().GetResourceString("AudioProgress"), state);
         }
 
         private void ApplyVideoDeviceSelect(object state)
         {
-            throw new NotImplementedException();
+            m_labelStatus.Text = string.Format(AudioSettings.GetInstance().GetResourceString("AudioComplete"), state);
         }
 
         private void ApplyAudioModeSelect(object state)
         {
-            throw new NotImplementedException();
+            m_labelStatus.Text = string.Format(AudioSettings.GetInstance().GetResourceString("VideoProgress"), state);
         }
 
+        /// <summary>
+        /// Hands the camera's preview frame to the preview view, and a picture of the sound levels
+        /// (one green column a value, on black) to the level view.
+        /// </summary>
         private void m_timerPreview_Tick(object sender, EventArgs e)
         {
-            throw new NotImplementedException();
+            if (m_previewBuffer == null)
+                m_previewBuffer = new byte[AudioSettings.DefaultWidth * AudioSettings.DefaultHeight * 4];
+            if (VirtualCameraApi.GetPreviewImageData(m_hCameraManager, out m_nPreviewWidth, out m_nPreviewHeight, out int nStride, m_previewBuffer, m_previewBuffer.Length) == 0)
+                m_videoPreviewView.UpdateFrame(m_nPreviewWidth, m_nPreviewHeight, m_nPreviewFormat, m_previewBuffer, nStride * m_nPreviewHeight);
+
+            if (m_audioDisplayData == null)
+                m_audioDisplayData = new double[m_nAudioDataCount];
+            if (VirtualCameraApi.GetAudioDisplayData(m_hCameraManager, m_audioDisplayData, m_nAudioDataCount) == 0)
+            {
+                const int nHeight = 64;
+                byte[] levels = new byte[m_nAudioDataCount * nHeight * 4];
+                for (int x = 0; x < m_nAudioDataCount; x++)
+                {
+                    int nTop = nHeight - (int)(Math.Max(0, Math.Min(1, m_audioDisplayData[x])) * nHeight);
+                    for (int y = 0; y < nHeight; y++)
+                    {
+                        int o = (y * m_nAudioDataCount + x) * 4;
+                        levels[o + 1] = (byte)(y >= nTop ? 200 : 0);
+                        levels[o + 3] = 255;
+                    }
+                }
+                m_audioLevelView.UpdateFrame(m_nAudioDataCount, nHeight, m_nPreviewFormat, levels, levels.Length);
+            }
         }
 
         private void m_timerMonitor_Tick(object sender, EventArgs e)
         {
-            throw new NotImplementedException();
+            int nVideo = VirtualCameraApi.QueryVideoTransferStatus(m_hCameraManager);
+            int nAudio = VirtualCameraApi.QueryAudioTransferStatus(m_hCameraManager);
+            m_labelStatus.Text = string.Format(AudioSettings.GetInstance().GetResourceString("TransferStatus"), nVideo, nAudio);
+        }
+
+        private void m_btnBrowse1_Click(object sender, EventArgs e)
+        {
+            if (m_openFileDialog1.ShowDialog() == DialogResult.OK)
+                m_textBox1.Text = m_openFileDialog1.FileName;
+        }
+
+        private void m_btnBrowse2_Click(object sender, EventArgs e)
+        {
+            if (m_openFileDialog2.ShowDialog() == DialogResult.OK)
+                m_textBox2.Text = m_openFileDialog2.FileName;
         }
 
         /// <summary>
