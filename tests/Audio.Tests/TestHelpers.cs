@@ -72,7 +72,24 @@ internal static class TestHelpers
         List<string> seen = new List<string>();
         System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
         DateTime deadline = DateTime.Now.AddSeconds(20);
+        bool busy = false;
         timer.Tick += (sender, e) =>
+        {
+            if (busy)
+            {
+                return;
+            }
+            busy = true;
+            try
+            {
+                Answer();
+            }
+            finally
+            {
+                busy = false;
+            }
+        };
+        void Answer()
         {
             Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
             if (form == null)
@@ -95,7 +112,7 @@ internal static class TestHelpers
                     form.Close();
                 }
             }
-        };
+        }
         timer.Start();
         try
         {

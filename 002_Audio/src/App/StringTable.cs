@@ -126,9 +126,9 @@ internal static class StringTable
 	public static String GetString178() => "burn=";
 	public static String GetString179() => "contrast=";
 	public static String GetString180() => "exposure=";
-	public static String GetString181() => "strength={0};";
-	public static String GetString182() => "intensity={0};";
-	public static String GetString183() => "burn={0};contrast={1};exposure={2};";
+	public static String GetString181() => "strength={0:0.##};";
+	public static String GetString182() => "intensity={0:0.##};";
+	public static String GetString183() => "burn={0:0.##};contrast={1:0.##};exposure={2:0.##};";
 	public static String GetString184() => "StrengthLower";
 	public static String GetString185() => "StrengthHigher";
 	public static String GetString186() => "StrengthNormal";

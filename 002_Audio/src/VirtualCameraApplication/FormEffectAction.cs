@@ -280,7 +280,7 @@ public class FormEffectAction : Form
                     resolution = 10;
                     value = 1;
 
-                    value = (int)(ConvertValueFromTagText(text, tag, value) * resolution);
+                    value = (int)Math.Round(ConvertValueFromTagText(text, tag, value) * resolution);
 
                     trackBar_Strength.Value = value;
                     EventTrackBarStrengthChanged(trackBar_Strength, new EventArgs());
@@ -298,7 +298,7 @@ public class FormEffectAction : Form
                     resolution = 100;
                     value = 1;
 
-                    value = (int)(ConvertValueFromTagText(text, tag, value) * resolution);
+                    value = (int)Math.Round(ConvertValueFromTagText(text, tag, value) * resolution);
 
                     trackBar_Intensity.Value = value;
                     EventTrackBarIntensityChanged(trackBar_Intensity, new EventArgs());
@@ -316,7 +316,7 @@ public class FormEffectAction : Form
                     // over -100 to 100, and exposure uses tenths over 0 to 30 (0.0 to 3.0).
                     resolution = 10;
                     value = 0;
-                    value = (int)(ConvertValueFromTagText(text, tag, value) * resolution);
+                    value = (int)Math.Round(ConvertValueFromTagText(text, tag, value) * resolution);
 
                     trackBar_ColorBurn.Value = value;
                     EventTrackBarColorBurnCompensation(trackBar_ColorBurn, new EventArgs());
@@ -324,7 +324,7 @@ public class FormEffectAction : Form
                     tag = StringTable.GetString179();
                     resolution = 1;
                     value = 1;
-                    value = (int)(ConvertValueFromTagText(text, tag, value) * resolution);
+                    value = (int)Math.Round(ConvertValueFromTagText(text, tag, value) * resolution);
 
                     trackBar_ColorContrast.Value = value;
                     EventTrackBarColorBurnConstrast(trackBar_ColorContrast, new EventArgs());
@@ -332,7 +332,7 @@ public class FormEffectAction : Form
                     tag = StringTable.GetString180();
                     resolution = 10;
                     value = 1;
-                    value = (int)(ConvertValueFromTagText(text, tag, value) * resolution);
+                    value = (int)Math.Round(ConvertValueFromTagText(text, tag, value) * resolution);
 
                     trackBar_ColorExposure.Value = value;
                     EventTrackBarColorBurnExposure(trackBar_ColorExposure, new EventArgs());

@@ -220,8 +220,8 @@ namespace VirtualCameraApplication
             m_checkBoxEffectsB = Place(new CheckBox(), m_groupBox3, "Sound effects", 10, 68, 120, 24);
             m_btnEffectsB = Place(new Button(), m_groupBox3, "Edit...", 380, 66, 90, 26);
             m_labelEffectsB = Place(new Label(), m_groupBox3, "", 10, 94, 460, 18);
-            m_checkBoxEffectsA.CheckStateChanged += m_checkBoxEffectsA_CheckStateChanged;
-            m_checkBoxEffectsB.CheckStateChanged += m_checkBoxEffectsB_CheckStateChanged;
+            m_checkBoxEffectsA.CheckedChanged += m_checkBoxEffectsA_CheckStateChanged;
+            m_checkBoxEffectsB.CheckedChanged += m_checkBoxEffectsB_CheckStateChanged;
             m_btnEffectsA.Click += EditEffectsA_Click;
             m_btnEffectsB.Click += EditEffectsB_Click;
 
