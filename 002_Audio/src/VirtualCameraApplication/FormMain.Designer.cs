@@ -133,7 +133,7 @@ namespace VirtualCameraApplication
             m_toolButton6 = new ToolStripButton("User guide", Resources.BitmapAsset08(), toolCommand15_Click);
             foreach (ToolStripButton button in new[] { m_toolStart, m_toolStop, m_toolButton2, m_toolButton3, m_toolButton4, m_toolButton5, m_toolButton6 })
             {
-                button.TextImageRelation = TextImageRelation.ImageAboveText;
+                button.TextImageRelation = TextImageRelation.ImageBeforeText;
             }
             m_tool.Items.AddRange(new ToolStripItem[] { m_toolStart, m_toolStop, m_toolSeparator1, m_toolButton2, m_toolButton3, m_toolButton4, m_toolSeparator2, m_toolButton5, m_toolButton6 });
 
