@@ -1424,16 +1424,12 @@ namespace VirtualCameraApplication
             }
 
             // The sound: the chosen sound file, or else the selected microphone.
-            string sAudio = StringTable.GetString62();
+            string sAudio = GetSelectedInputId();
             int nAudioMode = VirtualCameraApi.PrimaryCaptureMode;
             if (m_sourceState == ToggleState.Off && m_textBox2.Text.Length > 0)
             {
                 sAudio = m_textBox2.Text;
                 nAudioMode = VirtualCameraApi.SecondaryCaptureMode;
-            }
-            else if (m_audioInputList.SelectedIndex >= 0)
-            {
-                sAudio = m_audioEndPoints[m_audioInputList.SelectedIndex].PrimaryText;
             }
 
             int result = VirtualCameraApi.InitializeCamera(Handle);
@@ -1460,6 +1456,15 @@ namespace VirtualCameraApplication
         }
 
         /// <summary>
+        /// The endpoint id of the selected input, or the empty string with none selected.
+        /// </summary>
+        private string GetSelectedInputId()
+        {
+            int nIndex = m_audioInputList.SelectedIndex;
+            return nIndex >= 0 ? m_audioEndPoints[nIndex].PrimaryText : StringTable.GetString62();
+        }
+
+        /// <summary>
         /// Starts capture later on the UI thread, so the caller (the first paint) is not held up.
         /// With bRefresh the device labels and the input list are brought up to date first.
         /// </summary>
@@ -1471,8 +1476,7 @@ namespace VirtualCameraApplication
                 {
                     UpdateAudioDevice();
                     UpdateVideoDevice();
-                    string sSelected = m_audioInputList.SelectedIndex >= 0 ? m_audioEndPoints[m_audioInputList.SelectedIndex].PrimaryText : StringTable.GetString62();
-                    LoadAudioInputs(sSelected);
+                    LoadAudioInputs(GetSelectedInputId());
                 }
                 if (m_bStarting == false)
                     StartProduct();
