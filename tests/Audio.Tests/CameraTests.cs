@@ -43,6 +43,9 @@ public class CameraTests
         Call(main, "btnMonitor_Click", main, EventArgs.Empty);
         Assert.True(Get<System.Windows.Forms.Timer>(main, "m_timerMonitor").Enabled);
         Call(main, "m_timerMonitor_Tick", main, EventArgs.Empty);
+        // The progress texts that the next preview tick posts leave the monitor's reading.
+        Call(main, "m_timerPreview_Tick", main, EventArgs.Empty);
+        Application.DoEvents();
         Assert.StartsWith("Transfer status: picture 1, sound 1", Get<Label>(main, "m_labelStatus").Text);
 
         IntPtr handle = Get<IntPtr>(main, "m_hCameraManager");
@@ -50,6 +53,7 @@ public class CameraTests
         Assert.False(Get<bool>(main, "m_bStarting"));
         Assert.True(Get<ToolStripButton>(main, "m_toolStart").Enabled);
         Assert.False(Get<System.Windows.Forms.Timer>(main, "m_timerMonitor").Enabled);
+        Assert.Equal(AudioSettings.GetInstance().GetResourceString("MonitorOff"), Get<Button>(main, "btnMonitor").Text);
         Assert.Equal(Color.FromArgb(255, 0, 0, 0), Pixel(preview));
         // The manager was freed.
         Assert.Equal(-1, VirtualCameraApi.FreeCameraManager(handle));

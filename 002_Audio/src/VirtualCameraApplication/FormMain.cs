@@ -900,6 +900,7 @@ namespace VirtualCameraApplication
                 m_videoPreviewView.FillBlack();
 
                 m_timerMonitor.Enabled = false;
+                btnMonitor.Text = AudioSettings.GetInstance().GetResourceString("MonitorOff");
 
                 ClearPreview();
                 return;
@@ -1500,6 +1501,9 @@ namespace VirtualCameraApplication
 
         private void ApplyAudioDeviceSelect(object state)
         {
+            // While the monitor runs, the status line keeps its reading.
+            if (m_timerMonitor.Enabled)
+                return;
             m_labelStatus.Text = string.Format(AudioSettings.GetInstance().GetResourceString("AudioProgress"), state);
         }
 
@@ -1510,6 +1514,9 @@ namespace VirtualCameraApplication
 
         private void ApplyAudioModeSelect(object state)
         {
+            // While the monitor runs, the status line keeps its reading.
+            if (m_timerMonitor.Enabled)
+                return;
             m_labelStatus.Text = string.Format(AudioSettings.GetInstance().GetResourceString("VideoProgress"), state);
         }
 
