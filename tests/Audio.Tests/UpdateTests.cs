@@ -83,9 +83,29 @@ public class UpdateTests
     {
         Reset();
         using LocalServer server = new LocalServer(path => (404, new byte[0]));
-        FormDownloadDialog download = new FormDownloadDialog();
-        Assert.NotEqual(0, Call(download, "DownloadFile", server.Address + "missing.bin"));
-        Assert.Contains("404", Get<Label>(download, "lblMessage").Text);
+        FormUpdateDialog dialog = new FormUpdateDialog { updateInfo = new UpdateInfo { Version = "99.0.0.0", ReleaseNote = "", DownloadUrl = server.Address + "missing.bin", Page = server.Address } };
+        string reason = null;
+        bool stillOpen = false;
+        WhileModal(() => dialog.ShowDialog(), form =>
+        {
+            if (reason == null)
+            {
+                // Download, as the user clicks it; Stop once the download dialog shows the reason.
+                WhileModal(() => Get<Button>(form, "btnDownload").PerformClick(), download =>
+                {
+                    if (download is FormDownloadDialog)
+                    {
+                        reason = Get<Label>(download, "lblMessage").Text;
+                    }
+                    return reason != null && reason.Contains("404") ? DialogResult.Cancel : null;
+                });
+                return null;
+            }
+            stillOpen = form == dialog;
+            return DialogResult.Cancel;
+        });
+        Assert.Contains("404", reason);
+        Assert.True(stillOpen);
         Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), "missing.bin")));
     }
 

@@ -116,7 +116,6 @@ public partial class FormUpdateDialog : Form
 		label1.Name = StringTable.GetString83();
 		componentResourceManager.ApplyResources(lblDoClarify, StringTable.GetString84());
 		lblDoClarify.Name = StringTable.GetString84();
-		btnDownload.DialogResult = DialogResult.OK;
 		componentResourceManager.ApplyResources(btnDownload, StringTable.GetString85());
 		btnDownload.Name = StringTable.GetString85();
 		btnDownload.UseVisualStyleBackColor = true;
