@@ -43,6 +43,25 @@ public class StartTests
     }
 
     [Fact]
+    public void EndPointSummaryCountsEachSide()
+    {
+        Reset(("microphones", "Built-in Microphone\n"), ("speakers", "Speakers\nHeadphones\n"));
+        Assert.Equal(new[] { "Speakers", "Headphones" }, AudioMixer.Instance().GetOutputEndPoints(AudioMixer.ModeOutput).Select(p => p.Value));
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        try
+        {
+            AudioMixer.PrintEndPointSummary();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Equal("Input endpoints: 1" + Environment.NewLine + "Output endpoints: 2" + Environment.NewLine, printed.ToString());
+    }
+
+    [Fact]
     public void SourceChoiceShowsItsPanels()
     {
         Reset();

@@ -122,7 +122,7 @@ namespace Audio {
         /// </summary>
         private AudioMixer() {
             m_Converter_Input = WaveIn_NewConverterInstance();
-            m_Converter_Output = WaveIn_NewConverterInstance();
+            m_Converter_Output = WaveOut_NewConverterInstance();
 
             string _ = App.StringTable.GetString54();
             string x2 = App.StringTable.GetString56();
@@ -246,7 +246,7 @@ namespace Audio {
             int nCount = AudioMixer.Instance().GetInputEndPointCount(AudioMixer.ModeInput);
             Console.WriteLine(App.StringTable.GetString57(), nCount);
 
-            AudioMixer.Instance().GetOutputEndPointCount(AudioMixer.ModeInput);
+            nCount = AudioMixer.Instance().GetOutputEndPointCount(AudioMixer.ModeOutput);
             Console.WriteLine(App.StringTable.GetString58(), nCount);
         }
     }

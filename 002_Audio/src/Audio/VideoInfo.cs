@@ -158,15 +158,14 @@ namespace Audio {
                     string szStreamName = Marshal.PtrToStringAnsi(new IntPtr(nPtr));
                     it.CodecName = szStreamName;
 
-                    it.Duration = pfdStartTime[i];
+                    // The library reports no frame rate, so FrameRate keeps its default.
+                    it.Duration = pfdDuration[i];
 
-                    it.FrameRate = pfdDuration[i];
-
-                    it.Width = pnSampleRate[i];
-                    it.Height = pnChannels[i];
+                    it.Width = pnWidth[i];
+                    it.Height = pnHeight[i];
                     it.BitRate = pnBitCount[i];
-                    it.ChannelCount = pnWidth[i];
-                    it.SampleRate = pnHeight[i];
+                    it.ChannelCount = pnChannels[i];
+                    it.SampleRate = pnSampleRate[i];
 
                     m_StreamInfoArray.Add(it);
 

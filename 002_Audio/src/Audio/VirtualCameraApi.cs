@@ -251,8 +251,11 @@ public class VirtualCameraApi
 		{
 			return intPtr;
 		}
-		// IntPtr.Zero means one of the steps failed. The manager created above is not freed on
-		// this path.
+		// IntPtr.Zero means one of the steps failed. The steps that succeeded are undone and the
+		// manager created above is freed.
+		CloseCamera(intPtr);
+		UninitializeCamera(intPtr);
+		FreeCameraManager(intPtr);
 		return IntPtr.Zero;
 	}
 

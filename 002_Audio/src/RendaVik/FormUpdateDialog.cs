@@ -66,10 +66,11 @@ public partial class FormUpdateDialog : Form
 	{
 		// This dialog closes only if the download finished with OK. On cancel or failure it stays
 		// open so the user can retry.
-		if (new FormDownloadDialog
+		using FormDownloadDialog download = new FormDownloadDialog
 		{
 			DownloadUrl = updateInfo.DownloadUrl
-		}.ShowDialog() == DialogResult.OK)
+		};
+		if (download.ShowDialog() == DialogResult.OK)
 		{
 			Close();
 		}

@@ -107,7 +107,7 @@ public partial class FormEffectsManager : Form
             return;
         }
 
-        FormEffectAction frm = new();
+        using FormEffectAction frm = new();
 
         frm.EditMode = AudioSettings.ModeAdd;
         frm.EffectKind = EffectKind;
@@ -148,7 +148,7 @@ public partial class FormEffectsManager : Form
             if (grd != null && index < grd.Count)
             {
                 var action = grd[index];
-                FormEffectAction frm = new();
+                using FormEffectAction frm = new();
                 frm.SelectedEffect = action;
                 frm.EditMode = AudioSettings.ModeEdit;
                 frm.EffectKind = EffectKind;

@@ -689,7 +689,8 @@ namespace VirtualCameraApplication
 
         private void ShowSettings()
         {
-            new FormSettings().ShowDialog();
+            using FormSettings settings = new FormSettings();
+            settings.ShowDialog();
         }
 
         public int ShutdownApp()
@@ -730,13 +731,15 @@ namespace VirtualCameraApplication
         /// </summary>
         private void InstallAudioDevice()
         {
-            new FormInstallAudioDevice().ShowDialog();
+            using FormInstallAudioDevice install = new FormInstallAudioDevice();
+            install.ShowDialog();
             UpdateAudioDevice();
         }
 
         private void InstallVideoDevice()
         {
-            new FormInstallVideoDevice().ShowDialog();
+            using FormInstallVideoDevice install = new FormInstallVideoDevice();
+            install.ShowDialog();
             UpdateVideoDevice();
         }
 
@@ -1299,7 +1302,7 @@ namespace VirtualCameraApplication
         /// </summary>
         private void EditEffectsA_Click(object sender, EventArgs e)
         {
-            FormEffectsManager effectManager = new FormEffectsManager();
+            using FormEffectsManager effectManager = new FormEffectsManager();
             effectManager.EffectKind = UpdateSources.SecondGroupKind;
             effectManager.Effects = m_TransEffectsA;
             effectManager.ShowDialog();
@@ -1312,7 +1315,7 @@ namespace VirtualCameraApplication
         /// </summary>
         private void EditEffectsB_Click(object sender, EventArgs e)
         {
-            FormEffectsManager TransWindow = new FormEffectsManager();
+            using FormEffectsManager TransWindow = new FormEffectsManager();
             TransWindow.EffectKind = UpdateSources.FirstGroupKind;
             TransWindow.Effects = m_TransEffectsB;
             TransWindow.ShowDialog();
