@@ -68,6 +68,38 @@ public class CameraTests
         File.Delete(video);
     }
 
+    private static int Shown(BitmapViewer view, int x, int y)
+    {
+        using Bitmap shown = new Bitmap(view.Width, view.Height);
+        using (Graphics graphics = Graphics.FromImage(shown))
+        {
+            view.RenderTo(graphics);
+        }
+        return shown.GetPixel(x, y).ToArgb();
+    }
+
+    [Fact]
+    public void ViewFollowsItsSizeAndBlacksTheBars()
+    {
+        using Form host = new Form { ClientSize = new Size(300, 300) };
+        BitmapViewer view = new BitmapViewer { Size = new Size(100, 100) };
+        host.Controls.Add(view);
+        host.Show();
+        Set(view, "enabled", true);
+
+        // Grown after it was shown: a square frame fills the new size.
+        view.Size = new Size(200, 200);
+        byte[] white = Enumerable.Repeat((byte)255, 20 * 20 * 4).ToArray();
+        view.UpdateFrame(20, 20, 0, white, white.Length);
+        Assert.Equal(Color.White.ToArgb(), Shown(view, 190, 190));
+
+        // A narrower frame next: the bars beside it are black, not the earlier frame.
+        byte[] red = Enumerable.Range(0, 10 * 20 * 4).Select(i => (byte)(i % 4 >= 2 ? 255 : 0)).ToArray();
+        view.UpdateFrame(10, 20, 0, red, red.Length);
+        Assert.Equal(Color.Red.ToArgb(), Shown(view, 100, 100));
+        Assert.Equal(Color.Black.ToArgb(), Shown(view, 20, 100));
+    }
+
     [Fact]
     public void RefusedStartShowsTheCodeAndStaysStopped()
     {

@@ -92,11 +92,31 @@ namespace App.Forms
         private void UserControl1_Load(object sender, global::System.EventArgs e)
         {
             global::System.Drawing.BufferedGraphicsContext context = global::System.Drawing.BufferedGraphicsManager.Current;
-            // The back buffer is sized to the display rectangle at load time. It must exist before
-            // FillBlack or UpdateFrame draws into it.
-            bufferedGraphics = context.Allocate(CreateGraphics(), this.DisplayRectangle);
+            // The back buffer is sized to the display rectangle at load time, and again on each
+            // resize. It must exist before FillBlack or UpdateFrame draws into it.
+            using (global::System.Drawing.Graphics graphics = CreateGraphics())
+            {
+                bufferedGraphics = context.Allocate(graphics, this.DisplayRectangle);
+            }
             bitmap = new global::System.Drawing.Bitmap(bitmapWidth, bitmapHeight, pixelFormat);
             FillBlack();
+        }
+
+        private void OnResizeHandler(object sender, global::System.EventArgs e)
+        {
+            // Before Load there is no back buffer to resize; a control with no area keeps the one
+            // it has, as no buffer can be made empty.
+            if (bufferedGraphics == null || this.Width == 0 || this.Height == 0)
+            {
+                return;
+            }
+            bufferedGraphics.Dispose();
+            using (global::System.Drawing.Graphics graphics = CreateGraphics())
+            {
+                bufferedGraphics = global::System.Drawing.BufferedGraphicsManager.Current.Allocate(graphics, this.DisplayRectangle);
+            }
+            bufferedGraphics.Graphics.Clear(global::System.Drawing.Color.Black);
+            this.Invalidate();
         }
 
         public int VerifyNames(string first, string second)
@@ -218,6 +238,8 @@ namespace App.Forms
                     drawX = (int)(((double)dstWidth - drawWidth) / 2);
                 }
             }
+            // The bars beside or above a narrower frame are cleared, not left from earlier frames.
+            bufferedGraphics.Graphics.Clear(global::System.Drawing.Color.Black);
             bufferedGraphics.Graphics.DrawImage(bitmap, drawX, drawY, drawWidth, drawHeight);
             this.Invalidate();
             return 0;
@@ -225,11 +247,15 @@ namespace App.Forms
 
         protected override void Dispose(bool disposing)
         {
-            // Only managed components are released here; the bitmap and buffered graphics are not
-            // disposed in this method.
+            // Releases the components, the bitmap and the back buffer.
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                bitmap?.Dispose();
+                bufferedGraphics?.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -243,6 +269,7 @@ namespace App.Forms
             this.Name = global::App.Resources.StringTable.GetThirdText();
             this.Size = new System.Drawing.Size(800, 450);
             this.Load += new System.EventHandler(UserControl1_Load);
+            this.Resize += new System.EventHandler(OnResizeHandler);
             this.Paint += new System.Windows.Forms.PaintEventHandler(OnPaintHandler);
             this.ResumeLayout(false);
 
