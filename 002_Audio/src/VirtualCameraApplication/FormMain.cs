@@ -37,10 +37,10 @@ namespace VirtualCameraApplication
         private List<UpdateItem> m_TransEffectsA = new List<UpdateItem>();
         private List<UpdateItem> m_TransEffectsB = new List<UpdateItem>();
         private SynchronizationContext m_syncContext;
-        private VirtualCameraApi.TransferProgressCallback m_audioComboSyncOwner;
-        private VirtualCameraApi.TransferCompleteCallback m_audioOptionSyncOwner;
-        private VirtualCameraApi.TransferProgressCallback m_videoComboSyncOwner;
-        private VirtualCameraApi.TransferCompleteCallback m_videoOptionSyncOwner;
+        private VirtualCameraApi.TransferProgressCallback m_audioProgressCallback;
+        private VirtualCameraApi.TransferCompleteCallback m_audioCompleteCallback;
+        private VirtualCameraApi.TransferProgressCallback m_videoProgressCallback;
+        private VirtualCameraApi.TransferCompleteCallback m_videoCompleteCallback;
 
         private System.ComponentModel.IContainer components;
         private GroupBox m_groupBoxMain;
@@ -179,17 +179,17 @@ namespace VirtualCameraApplication
 
         private void FormMain_Load(object sender, EventArgs e)
         {
-            // This is captured on the UI thread during Load. The select callbacks post through it
+            // This is captured on the UI thread during Load. The transfer callbacks post through it
             // and do nothing while it is still null.
             m_syncContext = SynchronizationContext.Current;
 
             // These delegates are kept in fields so they stay referenced for the life of the form.
-            // Each one only posts its index or action to the UI thread through the captured
+            // Each one only posts its status to the UI thread through the captured
             // context.
-            m_audioComboSyncOwner = new VirtualCameraApi.TransferProgressCallback(m_audioDevice_Select);
-            m_audioOptionSyncOwner = new VirtualCameraApi.TransferCompleteCallback(m_videoDevice_Select);
-            m_videoComboSyncOwner = new VirtualCameraApi.TransferProgressCallback(m_audioMode_Select);
-            m_videoOptionSyncOwner = new VirtualCameraApi.TransferCompleteCallback(m_videoMode_Select);
+            m_audioProgressCallback = new VirtualCameraApi.TransferProgressCallback(OnAudioTransferProgress);
+            m_audioCompleteCallback = new VirtualCameraApi.TransferCompleteCallback(OnAudioTransferComplete);
+            m_videoProgressCallback = new VirtualCameraApi.TransferProgressCallback(OnVideoTransferProgress);
+            m_videoCompleteCallback = new VirtualCameraApi.TransferCompleteCallback(OnVideoTransferComplete);
 
             m_bBusy = false;
 
@@ -945,7 +945,7 @@ namespace VirtualCameraApplication
 
 
 
-        private void ApplyVideoModeSelect(object state)
+        private void ApplyVideoTransferComplete(object state)
         {
         }
 
@@ -954,37 +954,37 @@ namespace VirtualCameraApplication
 
 
         #region 制作中广播接口
-        private void m_audioDevice_Select(int Index, long w, long l)
+        private void OnAudioTransferProgress(int status, long current, long total)
         {
             // This may be called from a non-UI thread, so the work is posted and not run here.
             // Post returns at once and the handler runs later on the UI thread.
             if (m_syncContext != null)
             {
-                m_syncContext.Post(new SendOrPostCallback(ApplyAudioDeviceSelect), (object)Index);
+                m_syncContext.Post(new SendOrPostCallback(ApplyAudioTransferProgress), status);
             }
         }
 
-        private void m_videoDevice_Select(int action)
+        private void OnAudioTransferComplete(int status)
         {
             if (m_syncContext != null)
             {
-                m_syncContext.Post(new SendOrPostCallback(ApplyVideoDeviceSelect), (object)action);
+                m_syncContext.Post(new SendOrPostCallback(ApplyAudioTransferComplete), status);
             }
         }
 
-        private void m_audioMode_Select(int Index, long w, long l)
+        private void OnVideoTransferProgress(int status, long current, long total)
         {
             if (m_syncContext != null)
             {
-                m_syncContext.Post(new SendOrPostCallback(ApplyAudioModeSelect), (object)Index);
+                m_syncContext.Post(new SendOrPostCallback(ApplyVideoTransferProgress), status);
             }
         }
 
-        private void m_videoMode_Select(int action)
+        private void OnVideoTransferComplete(int status)
         {
             if (m_syncContext != null)
             {
-                m_syncContext.Post(new SendOrPostCallback(ApplyVideoModeSelect), (object)action);
+                m_syncContext.Post(new SendOrPostCallback(ApplyVideoTransferComplete), status);
             }
         }
 
@@ -1400,10 +1400,10 @@ namespace VirtualCameraApplication
                 bSoundOnly ? VirtualCameraApi.AlternateDeviceType : VirtualCameraApi.DefaultDeviceType,
                 bSoundOnly ? VirtualCameraApi.SecondaryCameraType : VirtualCameraApi.DefaultCameraType);
 
-            VirtualCameraApi.SetVideoTransferProgressCallback(Handle, m_videoComboSyncOwner);
-            VirtualCameraApi.SetVideoTransferCompleteCallback(Handle, m_videoOptionSyncOwner);
-            VirtualCameraApi.SetAudioTransferProgressCallback(Handle, m_audioComboSyncOwner);
-            VirtualCameraApi.SetAudioTransferCompleteCallback(Handle, m_audioOptionSyncOwner);
+            VirtualCameraApi.SetVideoTransferProgressCallback(Handle, m_videoProgressCallback);
+            VirtualCameraApi.SetVideoTransferCompleteCallback(Handle, m_videoCompleteCallback);
+            VirtualCameraApi.SetAudioTransferProgressCallback(Handle, m_audioProgressCallback);
+            VirtualCameraApi.SetAudioTransferCompleteCallback(Handle, m_audioCompleteCallback);
 
             VirtualCameraApi.SetCaptureType(Handle, m_nCaptureType);
             VirtualCameraApi.SetRecordMouse(Handle, m_bRecordMouse);
@@ -1502,7 +1502,7 @@ namespace VirtualCameraApplication
             m_labelStatus.Text = StringTable.GetString62();
         }
 
-        private void ApplyAudioDeviceSelect(object state)
+        private void ApplyAudioTransferProgress(object state)
         {
             // While the monitor runs, the status line keeps its reading.
             if (m_timerMonitor.Enabled)
@@ -1510,12 +1510,12 @@ namespace VirtualCameraApplication
             m_labelStatus.Text = string.Format(AudioSettings.GetInstance().GetResourceString("AudioProgress"), state);
         }
 
-        private void ApplyVideoDeviceSelect(object state)
+        private void ApplyAudioTransferComplete(object state)
         {
             m_labelStatus.Text = string.Format(AudioSettings.GetInstance().GetResourceString("AudioComplete"), state);
         }
 
-        private void ApplyAudioModeSelect(object state)
+        private void ApplyVideoTransferProgress(object state)
         {
             // While the monitor runs, the status line keeps its reading.
             if (m_timerMonitor.Enabled)
