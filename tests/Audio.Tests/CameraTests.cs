@@ -26,12 +26,12 @@ public class CameraTests
         // The views draw only once their name check is passed (see shared/DESIGN.md).
         Set(preview, "enabled", true);
 
-        Assert.Empty(Click(main, "m_btnSetting_Click"));
+        Assert.Empty(Click(main, "m_btnStartStop_Click"));
         Assert.True(Get<bool>(main, "m_bStarting"));
         Assert.False(Get<ToolStripMenuItem>(main, "m_menuStart").Enabled);
         Assert.True(Get<ToolStripButton>(main, "m_toolStop").Enabled);
         Assert.False(Get<ComboBox>(main, "m_audioInputList").Enabled);
-        Assert.Equal("Stop", Get<Button>(main, "m_btnSetting").Text);
+        Assert.Equal("Stop", Get<Button>(main, "m_btnStartStop").Text);
         Assert.True(Get<System.Windows.Forms.Timer>(main, "m_timerPreview").Enabled);
 
         Call(main, "m_timerPreview_Tick", main, EventArgs.Empty);
@@ -61,7 +61,7 @@ public class CameraTests
         // Started again from the toolbar, with a chosen video file.
         string video = Path.GetTempFileName();
         Get<ComboBox>(main, "m_audioOption").SelectedIndex = 2;
-        Get<TextBox>(main, "m_textBox1").Text = video;
+        Get<TextBox>(main, "m_textVideoFile").Text = video;
         Assert.Empty(Click(main, "toolStart_Click"));
         Assert.True(Get<bool>(main, "m_bStarting"));
         Assert.Empty(Click(main, "toolStop_Click"));
@@ -116,8 +116,8 @@ public class CameraTests
         Reset(("microphones", "Built-in Microphone\n"));
         Call(main, "LoadAudioInputs", "");
         Get<ComboBox>(main, "m_audioOption").SelectedIndex = 2;
-        Get<TextBox>(main, "m_textBox1").Text = "/nonexistent/video.mp4";
-        Assert.Equal(new[] { string.Format(format, 2) }, Click(main, "m_btnSetting_Click"));
+        Get<TextBox>(main, "m_textVideoFile").Text = "/nonexistent/video.mp4";
+        Assert.Equal(new[] { string.Format(format, 2) }, Click(main, "m_btnStartStop_Click"));
         Assert.False(Get<bool>(main, "m_bStarting"));
     }
 
@@ -144,9 +144,9 @@ public class CameraTests
         Reset(("microphones", "Built-in Microphone\n"));
         Call(main, "LoadAudioInputs", "");
         Get<TrackBar>(main, "m_tbSyncOffset").Value = -250;
-        Assert.Empty(Click(main, "m_btnSetting_Click"));
+        Assert.Empty(Click(main, "m_btnStartStop_Click"));
         Assert.Equal(-2500000L, Get<long>(main, "m_lAdjustmentPts"));
-        Assert.Empty(Click(main, "m_btnSetting_Click"));
+        Assert.Empty(Click(main, "m_btnStartStop_Click"));
     }
 
     [Fact]

@@ -55,13 +55,13 @@ public class EffectsTests
     {
         Reset();
         using FormMain main = ShowMain();
-        CheckBox check = Get<CheckBox>(main, "m_checkBoxEffectsA");
+        CheckBox check = Get<CheckBox>(main, "m_checkBoxVideoEffects");
         check.Checked = true;
-        Assert.True(Get<Button>(main, "m_btnEffectsA").Enabled);
+        Assert.True(Get<Button>(main, "m_btnVideoEffects").Enabled);
         check.Checked = false;
-        Assert.False(Get<Button>(main, "m_btnEffectsA").Enabled);
-        Assert.False(Get<Label>(main, "m_labelEffectsA").Enabled);
-        EditList(main, "EditEffectsA_Click", manager =>
+        Assert.False(Get<Button>(main, "m_btnVideoEffects").Enabled);
+        Assert.False(Get<Label>(main, "m_labelVideoEffects").Enabled);
+        EditList(main, "EditVideoEffects_Click", manager =>
         {
             Assert.Equal("Video effects", manager.Text);
             Effect(manager, null, dialog =>
@@ -87,7 +87,7 @@ public class EffectsTests
             Call(manager, "EventButtonDeleteItem", manager, EventArgs.Empty);
             Assert.Single(Get<ListView>(manager, "listView_Items").Items);
         });
-        Assert.Equal("Colour burn=-0.3;contrast=-20;exposure=1.7;", Get<Label>(main, "m_labelEffectsA").Text);
+        Assert.Equal("Colour burn=-0.3;contrast=-20;exposure=1.7;", Get<Label>(main, "m_labelVideoEffects").Text);
 
     }
 
@@ -96,7 +96,7 @@ public class EffectsTests
     {
         Reset();
         using FormMain main = ShowMain();
-        EditList(main, "EditEffectsB_Click", manager =>
+        EditList(main, "EditSoundEffects_Click", manager =>
         {
             Assert.Equal("Sound effects", manager.Text);
             Effect(manager, null, dialog =>
@@ -119,7 +119,7 @@ public class EffectsTests
             Get<ListView>(manager, "listView_Items").Items[0].Selected = true;
             Call(manager, "EventButtonDeleteItem", manager, EventArgs.Empty);
         });
-        Assert.Equal("Pitch intensity=2.5;", Get<Label>(main, "m_labelEffectsB").Text);
+        Assert.Equal("Pitch intensity=2.5;", Get<Label>(main, "m_labelSoundEffects").Text);
     }
 
     [Fact]

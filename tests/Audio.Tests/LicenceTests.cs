@@ -58,14 +58,14 @@ public class LicenceTests
         Reset();
         Setting("FirstStart", DateTime.UtcNow.AddDays(-AudioSettings.TrialDays - 1).ToString("o", CultureInfo.InvariantCulture));
         using FormMain main = ShowMain();
-        List<string> said = WhileModal(() => Call(main, "m_btnSetting_Click", main, EventArgs.Empty), form => DialogResult.No);
+        List<string> said = WhileModal(() => Call(main, "m_btnStartStop_Click", main, EventArgs.Empty), form => DialogResult.No);
         Assert.Single(said);
         Assert.StartsWith(Text("TrialExpired"), said[0]);
         Assert.False(Get<bool>(main, "m_bStarting"));
         Assert.Equal(said, WhileModal(() => Call(main, "menuStart_Click", main, EventArgs.Empty), form => DialogResult.No));
         Assert.False(Get<bool>(main, "m_bStarting"));
 
-        WhileModal(() => Call(main, "m_btnSetting_Click", main, EventArgs.Empty), form => DialogResult.Yes);
+        WhileModal(() => Call(main, "m_btnStartStop_Click", main, EventArgs.Empty), form => DialogResult.Yes);
         bool ended = main.IsDisposed;
         // Takes up the quit message that ending the program left for the next message loop.
         WhileModal(() => new Form().ShowDialog(), form => DialogResult.OK);

@@ -21,7 +21,7 @@ public class StartTests
             Assert.True(Get<Button>(form, "m_audioInstall").Visible);
             Assert.True(Get<Button>(form, "m_videoInstall").Visible);
             Assert.Equal(0, Get<ComboBox>(form, "m_audioDeviceList").SelectedIndex);
-            Assert.Equal("", Get<Label>(form, "m_labelEffectsA").Text);
+            Assert.Equal("", Get<Label>(form, "m_labelVideoEffects").Text);
             Assert.False(string.IsNullOrEmpty(form.Text));
         }
 
@@ -78,7 +78,7 @@ public class StartTests
         Assert.False(Get<GroupBox>(form, "m_audioOptionGroupBox").Visible);
 
         choice.SelectedIndex = 1;
-        Call(form, "AudioDeviceList_Click", choice, EventArgs.Empty);
+        Call(form, "m_audioDeviceList_SelectedIndexChanged", choice, EventArgs.Empty);
         Assert.Equal(3, option.Items.Count);
         Assert.True(Get<GroupBox>(form, "m_groupSoundControl").Visible);
         Assert.False(Get<GroupBox>(form, "m_groupAudioControl").Visible);

@@ -34,8 +34,8 @@ namespace VirtualCameraApplication
         private List<DefaultUpdateItem> m_defaultItems;
         private List<ExtendedUpdateItem> m_extendedItems;
         private List<SessionInfo> m_audioEndPoints = new List<SessionInfo>();
-        private List<UpdateItem> m_TransEffectsA = new List<UpdateItem>();
-        private List<UpdateItem> m_TransEffectsB = new List<UpdateItem>();
+        private List<UpdateItem> m_videoEffects = new List<UpdateItem>();
+        private List<UpdateItem> m_soundEffects = new List<UpdateItem>();
         private SynchronizationContext m_syncContext;
         private VirtualCameraApi.TransferProgressCallback m_audioProgressCallback;
         private VirtualCameraApi.TransferCompleteCallback m_audioCompleteCallback;
@@ -47,123 +47,123 @@ namespace VirtualCameraApplication
         private GroupBox m_groupBoxAudioSource;
         private ComboBox m_audioOption;
         private Label m_labelAudioOption;
-        private Button m_btnSetting;
+        private Button m_btnStartStop;
         private MenuStrip m_menu;
-        private ToolStripMenuItem m_menuItem1;
+        private ToolStripMenuItem m_menuCamera;
         private ToolStripMenuItem m_menuStart;
         private ToolStripMenuItem m_menuStop;
         private ToolStripSeparator m_menuSeparator1;
-        private ToolStripMenuItem m_menuItem2;
-        private ToolStripMenuItem m_menuItem3;
-        private ToolStripMenuItem m_menuItem4;
-        private ToolStripMenuItem m_menuItem5;
-        private ToolStripMenuItem m_menuItem6;
-        private ToolStripMenuItem m_menuItem7;
-        private ToolStripMenuItem m_menuItem8;
-        private ToolStripMenuItem m_menuItem9;
+        private ToolStripMenuItem m_menuSettings;
+        private ToolStripMenuItem m_menuTools;
+        private ToolStripMenuItem m_menuRegister;
+        private ToolStripMenuItem m_menuExit;
+        private ToolStripMenuItem m_menuHelp;
+        private ToolStripMenuItem m_menuCheckUpdates;
+        private ToolStripMenuItem m_menuValidate;
+        private ToolStripMenuItem m_menuRefreshLicense;
         private ToolStripSeparator m_menuSeparator2;
-        private ToolStripMenuItem m_menuItem10;
+        private ToolStripMenuItem m_menuAbout;
         private ToolStripSeparator m_menuSeparator3;
-        private ToolStripMenuItem m_menuItem11;
-        private ToolStripMenuItem m_menuItem12;
-        private ToolStripMenuItem m_menuItem13;
+        private ToolStripMenuItem m_menuHelpTopics;
+        private ToolStripMenuItem m_menuHomePage;
+        private ToolStripMenuItem m_menuFaq;
         private ToolStripSeparator m_menuSeparator4;
-        private ToolStripMenuItem m_menuItem14;
-        private ToolStripMenuItem m_menuItem15;
-        private ToolStripMenuItem m_menuItem16;
+        private ToolStripMenuItem m_menuUserGuide;
+        private ToolStripMenuItem m_menuSupport;
+        private ToolStripMenuItem m_menuFeedback;
         private ToolStripSeparator m_menuSeparator5;
-        private ToolStripMenuItem m_menuItem17;
-        private ToolStripMenuItem m_menuItem18;
-        private ToolStripMenuItem m_menuItem19;
-        private ToolStripMenuItem m_menuItem20;
-        private ToolStripMenuItem m_menuItem21;
-        private ToolStripMenuItem m_menuItem22;
-        private ToolStripMenuItem m_menuItem23;
-        private ToolStripMenuItem m_menuItem24;
-        private ToolStripMenuItem m_menuItem25;
-        private ToolStripMenuItem m_menuItem26;
-        private ToolStripMenuItem m_menuItem27;
-        private ToolStripMenuItem m_menuItem28;
-        private ToolStripMenuItem m_menuItem29;
+        private ToolStripMenuItem m_menuLicenseAgreement;
+        private ToolStripMenuItem m_menuTutorials;
+        private ToolStripMenuItem m_menuOtherProducts;
+        private ToolStripMenuItem m_menuPrivacy;
+        private ToolStripMenuItem m_menuLicence;
+        private ToolStripMenuItem m_menuPurchase;
+        private ToolStripMenuItem m_menuUpgrade;
+        private ToolStripMenuItem m_menuStartNow;
+        private ToolStripMenuItem m_menuWebsite;
+        private ToolStripMenuItem m_menuShutdown;
+        private ToolStripMenuItem m_menuRefreshAudio;
+        private ToolStripMenuItem m_menuVideoEffects;
+        private ToolStripMenuItem m_menuSoundEffects;
         private ToolStrip m_tool;
         private ToolStripButton m_toolStart;
         private ToolStripButton m_toolStop;
         private ToolStripSeparator m_toolSeparator1;
-        private ToolStripButton m_toolButton3;
-        private ToolStripButton m_toolButton4;
-        private ToolStripButton m_toolButton5;
+        private ToolStripButton m_toolRegister;
+        private ToolStripButton m_toolPurchase;
+        private ToolStripButton m_toolHelp;
         private StatusStrip m_statusStrip;
         private Label m_labelStatus;
         private ImageList m_menuImagesSmall;
         private ImageList m_menuImagesMedium;
         private ImageList m_menuImagesLarge;
-        private ImageList m_menuImages2Small;
-        private ImageList m_menuImages2Medium;
-        private ImageList m_menuImages2Large;
+        private ImageList m_helpMenuImagesSmall;
+        private ImageList m_helpMenuImagesMedium;
+        private ImageList m_helpMenuImagesLarge;
         private ImageList m_toolImagesSmall;
         private ImageList m_toolImagesMedium;
         private ImageList m_toolImagesLarge;
-        private ImageList m_menuImages3Small;
-        private ImageList m_menuImages3Medium;
-        private ImageList m_menuImages3Large;
-        private ToolStripButton m_toolButton2;
+        private ImageList m_moreMenuImagesSmall;
+        private ImageList m_moreMenuImagesMedium;
+        private ImageList m_moreMenuImagesLarge;
+        private ToolStripButton m_toolSettings;
         private ToolStripSeparator m_toolSeparator2;
-        private OpenFileDialog m_openFileDialog1;
+        private OpenFileDialog m_openVideoFileDialog;
         private System.Windows.Forms.Timer m_timerPreview;
         private GroupBox m_audioDeviceMode;
-        private Label m_label1;
+        private Label m_labelDefaultMicrophone;
         private GroupBox m_groupBoxControl;
         private ComboBox m_audioInputList;
-        private Label m_label2;
-        private Label m_label3;
+        private Label m_labelInput;
+        private Label m_labelInputNote;
         private GroupBox m_groupBoxCapture;
-        private Button m_btnBrowse1;
-        private TextBox m_textBox1;
-        private Label m_label4;
-        private Label m_label5;
-        private Label m_label6;
+        private Button m_btnBrowseVideo;
+        private TextBox m_textVideoFile;
+        private Label m_labelVideoFile;
+        private Label m_labelSyncOffset;
+        private Label m_labelSyncRange;
         private TrackBar m_tbSyncOffset;
         private LinkLabel m_linkLabel;
-        private ToolStripMenuItem m_menuItem30;
-        private GroupBox m_groupBox1;
-        private Label m_label7;
+        private ToolStripMenuItem m_menuInstallAudio;
+        private GroupBox m_groupBoxDevices;
+        private Label m_labelAudioDevice;
         private Label m_audioDevice;
         private Button m_audioInstall;
         private System.Windows.Forms.Timer m_timer2;
         private ToolStripSeparator m_menuSeparator6;
-        private ToolStripMenuItem m_menuItem31;
+        private ToolStripMenuItem m_menuNews;
         private Button m_videoInstall;
         private Label m_videoDevice;
-        private Label m_label8;
+        private Label m_labelVideoDevice;
         private ComboBox m_audioDeviceList;
-        private Label m_label9;
+        private Label m_labelSend;
         private GroupBox m_groupAudioControl;
-        private Button m_btnBrowse2;
-        private TextBox m_textBox2;
-        private Label m_label10;
-        private Label m_label11;
-        private Label m_label12;
-        private TrackBar m_trackBar2;
+        private Button m_btnBrowseSound;
+        private TextBox m_textSoundFile;
+        private Label m_labelSoundFile;
+        private Label m_labelVolume;
+        private Label m_labelSoundFileNote;
+        private TrackBar m_tbVolume;
         private GroupBox m_groupSoundControl;
-        private Label m_label13;
+        private Label m_labelSoundOnly;
         private GroupBox m_audioOptionGroupBox;
-        private Label m_label14;
-        private OpenFileDialog m_openFileDialog2;
-        private GroupBox m_groupBox2;
-        private ToolStripMenuItem m_menuItem32;
-        private GroupBox m_groupBox3;
-        private CheckBox m_checkBoxEffectsB;
-        private CheckBox m_checkBoxEffectsA;
-        private Label m_labelEffectsB;
-        private Label m_labelEffectsA;
-        private Button m_btnEffectsB;
-        private Button m_btnEffectsA;
+        private Label m_labelScreen;
+        private OpenFileDialog m_openSoundFileDialog;
+        private GroupBox m_groupBoxPreview;
+        private ToolStripMenuItem m_menuInstallVideo;
+        private GroupBox m_groupBoxEffects;
+        private CheckBox m_checkBoxSoundEffects;
+        private CheckBox m_checkBoxVideoEffects;
+        private Label m_labelSoundEffects;
+        private Label m_labelVideoEffects;
+        private Button m_btnSoundEffects;
+        private Button m_btnVideoEffects;
         private System.Windows.Forms.Timer m_timerMonitor;
-        private ToolStripMenuItem m_menuItem33;
+        private ToolStripMenuItem m_menuDataFolder;
         private Button btnMonitor;
-        private ImageList m_imageListSmall;
-        private ImageList m_imageListMedium;
-        private ImageList m_imageListLarge;
+        private ImageList m_monitorImagesSmall;
+        private ImageList m_monitorImagesMedium;
+        private ImageList m_monitorImagesLarge;
 
         private static int s_nBufferSize = 1024;
 
@@ -258,22 +258,22 @@ namespace VirtualCameraApplication
 
         private void UpdateSkin()
         {
-            m_menuItem14.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString257());
-            m_menuItem11.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString258());
-            m_menuItem18.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString259());
-            m_menuItem19.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString260());
-            m_menuItem20.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString261());
-            m_menuItem12.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString262());
-            m_menuItem10.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString263());
-            m_menuItem16.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString264());
-            m_menuItem15.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString265());
-            m_menuItem8.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString266());
-            m_menuItem9.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString267());
-            m_menuItem13.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString268());
-            m_menuItem17.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString269());
-            m_menuItem31.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString270());
-            m_menuItem33.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString271());
-            m_menuItem7.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString272());
+            m_menuUserGuide.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString257());
+            m_menuHelpTopics.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString258());
+            m_menuTutorials.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString259());
+            m_menuOtherProducts.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString260());
+            m_menuPrivacy.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString261());
+            m_menuHomePage.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString262());
+            m_menuAbout.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString263());
+            m_menuFeedback.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString264());
+            m_menuSupport.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString265());
+            m_menuValidate.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString266());
+            m_menuRefreshLicense.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString267());
+            m_menuFaq.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString268());
+            m_menuLicenseAgreement.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString269());
+            m_menuNews.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString270());
+            m_menuDataFolder.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString271());
+            m_menuCheckUpdates.Text = AudioSettings.GetInstance().GetLocalizedText(StringTable.GetString272());
         }
 
 
@@ -300,10 +300,10 @@ namespace VirtualCameraApplication
         // 更新当前视频设备
         private void UpdateVideoDevice()
         {
-            string sTempAudio = StringTable.GetString62();
-            if (AudioSettings.GetInstance().TryGetName(ref sTempAudio))
+            string sTempVideo = StringTable.GetString62();
+            if (AudioSettings.GetInstance().TryGetName(ref sTempVideo))
             {
-                m_videoDevice.Text = sTempAudio;
+                m_videoDevice.Text = sTempVideo;
                 m_videoDevice.ForeColor = SystemColors.ControlText;
                 m_videoInstall.Visible = false;
             }
@@ -388,14 +388,14 @@ namespace VirtualCameraApplication
         /// Only On shows the sound panel. Off and every other value show the audio control panel,
         /// and the value is stored either way.
         /// </summary>
-        private void AudioControlVisible(ToggleState Type)
+        private void AudioControlVisible(ToggleState state)
         {
-            if (Type == ToggleState.Off)
+            if (state == ToggleState.Off)
             {
                 m_groupAudioControl.Visible = true;
                 m_groupSoundControl.Visible = false;
             }
-            else if (Type == ToggleState.On)
+            else if (state == ToggleState.On)
             {
                 m_groupAudioControl.Visible = false;
                 m_groupSoundControl.Visible = true;
@@ -406,37 +406,37 @@ namespace VirtualCameraApplication
                 m_groupSoundControl.Visible = false;
             }
 
-            m_sourceState = Type;
+            m_sourceState = state;
         }
 
         /// <summary>
         /// Exactly one of the four option panels is visible after this call. Any value not listed
         /// shows the Ultra panel.
         /// </summary>
-        private void AudioOptionVisible(QualityLevel Type)
+        private void AudioOptionVisible(QualityLevel level)
         {
-            if (Type == QualityLevel.Ultra)
+            if (level == QualityLevel.Ultra)
             {
                 m_audioOptionGroupBox.Visible = true;
                 m_audioDeviceMode.Visible = false;
                 m_groupBoxCapture.Visible = false;
                 m_groupBoxControl.Visible = false;
             }
-            else if (Type == QualityLevel.Low)
+            else if (level == QualityLevel.Low)
             {
                 m_audioOptionGroupBox.Visible = false;
                 m_audioDeviceMode.Visible = true;
                 m_groupBoxCapture.Visible = false;
                 m_groupBoxControl.Visible = false;
             }
-            else if (Type == QualityLevel.Medium)
+            else if (level == QualityLevel.Medium)
             {
                 m_audioOptionGroupBox.Visible = false;
                 m_audioDeviceMode.Visible = false;
                 m_groupBoxCapture.Visible = true;
                 m_groupBoxControl.Visible = false;
             }
-            else if (Type == QualityLevel.High)
+            else if (level == QualityLevel.High)
             {
                 m_audioOptionGroupBox.Visible = false;
                 m_audioDeviceMode.Visible = false;
@@ -451,7 +451,7 @@ namespace VirtualCameraApplication
                 m_groupBoxControl.Visible = false;
             }
 
-            m_optionLevel = Type;
+            m_optionLevel = level;
         }
 
 
@@ -467,30 +467,30 @@ namespace VirtualCameraApplication
             {
                 case 1:
                     m_menu.ImageScalingSize = new Size(16, 16);
-                    UpdateMenuResAndIcon(m_menuImagesSmall);
-                    UpdateMenuJPGAndIcon(m_menuImages2Small);
-                    UpdateMenuPNGAndIcon(m_menuImages3Small);
+                    UpdateMenuImages(m_menuImagesSmall);
+                    UpdateHelpMenuImages(m_helpMenuImagesSmall);
+                    UpdateMoreMenuImages(m_moreMenuImagesSmall);
                     break;
 
                 case 2:
                     m_menu.ImageScalingSize = new Size(24, 24);
-                    UpdateMenuResAndIcon(m_menuImagesMedium);
-                    UpdateMenuJPGAndIcon(m_menuImages2Medium);
-                    UpdateMenuPNGAndIcon(m_menuImages3Medium);
+                    UpdateMenuImages(m_menuImagesMedium);
+                    UpdateHelpMenuImages(m_helpMenuImagesMedium);
+                    UpdateMoreMenuImages(m_moreMenuImagesMedium);
                     break;
 
                 case 3:
                     m_menu.ImageScalingSize = new Size(32, 32);
-                    UpdateMenuResAndIcon(m_menuImagesLarge);
-                    UpdateMenuJPGAndIcon(m_menuImages2Large);
-                    UpdateMenuPNGAndIcon(m_menuImages3Large);
+                    UpdateMenuImages(m_menuImagesLarge);
+                    UpdateHelpMenuImages(m_helpMenuImagesLarge);
+                    UpdateMoreMenuImages(m_moreMenuImagesLarge);
                     break;
 
                 default:
                     m_menu.ImageScalingSize = new Size(32, 32);
-                    UpdateMenuResAndIcon(m_menuImagesSmall);
-                    UpdateMenuJPGAndIcon(m_menuImages2Small);
-                    UpdateMenuPNGAndIcon(m_menuImages3Small);
+                    UpdateMenuImages(m_menuImagesSmall);
+                    UpdateHelpMenuImages(m_helpMenuImagesSmall);
+                    UpdateMoreMenuImages(m_moreMenuImagesSmall);
                     break;
             }
         }
@@ -501,26 +501,26 @@ namespace VirtualCameraApplication
         /// Each image index is fixed to one menu item, so every list passed in needs at least seven
         /// images in this order.
         /// </summary>
-        void UpdateMenuResAndIcon(ImageList list)
+        void UpdateMenuImages(ImageList list)
         {
             m_menuStart.Image = list.Images[0];
             m_menuStop.Image = list.Images[1];
-            m_menuItem2.Image = list.Images[2];
-            m_menuItem4.Image = list.Images[3];
-            m_menuItem30.Image = list.Images[4];
-            m_menuItem32.Image = list.Images[5];
-            m_menuItem5.Image = list.Images[6];
+            m_menuSettings.Image = list.Images[2];
+            m_menuRegister.Image = list.Images[3];
+            m_menuInstallAudio.Image = list.Images[4];
+            m_menuInstallVideo.Image = list.Images[5];
+            m_menuExit.Image = list.Images[6];
         }
 
-        void UpdateMenuPNGAndIcon(ImageList list)
+        void UpdateMoreMenuImages(ImageList list)
         {
-            m_menuItem22.Image = list.Images[0];
-            m_menuItem23.Image = list.Images[1];
-            m_menuItem25.Image = list.Images[2];
-            m_menuItem26.Image = list.Images[3];
-            m_menuItem27.Image = list.Images[4];
-            m_menuItem28.Image = list.Images[5];
-            m_menuItem29.Image = list.Images[6];
+            m_menuPurchase.Image = list.Images[0];
+            m_menuUpgrade.Image = list.Images[1];
+            m_menuWebsite.Image = list.Images[2];
+            m_menuShutdown.Image = list.Images[3];
+            m_menuRefreshAudio.Image = list.Images[4];
+            m_menuVideoEffects.Image = list.Images[5];
+            m_menuSoundEffects.Image = list.Images[6];
         }
 
         /// <summary>
@@ -554,10 +554,10 @@ namespace VirtualCameraApplication
 
             m_toolStart.Image = list.Images[0];
             m_toolStop.Image = list.Images[1];
-            m_toolButton2.Image = list.Images[2];
-            m_toolButton3.Image = list.Images[3];
-            m_toolButton4.Image = list.Images[4];
-            m_toolButton5.Image = list.Images[5];
+            m_toolSettings.Image = list.Images[2];
+            m_toolRegister.Image = list.Images[3];
+            m_toolPurchase.Image = list.Images[4];
+            m_toolHelp.Image = list.Images[5];
         }
 
         void AdjustAboutSizeAndPlaceDPI(int sizer)
@@ -572,13 +572,13 @@ namespace VirtualCameraApplication
             ImageList list;
 
             if (size == 1)
-                list = m_imageListSmall;
+                list = m_monitorImagesSmall;
             else if (size == 2)
-                list = m_imageListMedium;
+                list = m_monitorImagesMedium;
             else if (size == 3)
-                list = m_imageListLarge;
+                list = m_monitorImagesLarge;
             else
-                list = m_imageListLarge;
+                list = m_monitorImagesLarge;
 
             btnMonitor.Image = list.Images[0];
         }
@@ -598,23 +598,23 @@ namespace VirtualCameraApplication
                 m_toolStart.Enabled = true;
                 m_toolStop.Enabled = false;
 
-                m_textBox2.Enabled = true;
-                m_btnBrowse2.Enabled = true;
-                m_textBox1.Enabled = true;
+                m_textSoundFile.Enabled = true;
+                m_btnBrowseSound.Enabled = true;
+                m_textVideoFile.Enabled = true;
                 m_audioInputList.Enabled = true;
-                m_btnBrowse1.Enabled = true;
+                m_btnBrowseVideo.Enabled = true;
                 m_groupBoxAudioSource.Enabled = true;
 
                 string sTempPath = AudioSettings.GetInstance().GetResourceString(StringTable.GetString284());
-                m_btnSetting.Text = sTempPath;
+                m_btnStartStop.Text = sTempPath;
 
-                m_checkBoxEffectsA.Enabled = true;
-                m_checkBoxEffectsB.Enabled = true;
+                m_checkBoxVideoEffects.Enabled = true;
+                m_checkBoxSoundEffects.Enabled = true;
 
                 // When stopped, the effect controls follow their check boxes. When running, they
                 // are forced off regardless of the boxes.
-                UpdateEffectsAEnabled(m_checkBoxEffectsA.Checked);
-                UpdateEffectsBEnabled(m_checkBoxEffectsB.Checked);
+                UpdateVideoEffectsEnabled(m_checkBoxVideoEffects.Checked);
+                UpdateSoundEffectsEnabled(m_checkBoxSoundEffects.Checked);
             }
             else
             {
@@ -624,52 +624,52 @@ namespace VirtualCameraApplication
                 m_toolStart.Enabled = false;
                 m_toolStop.Enabled = true;
 
-                m_textBox2.Enabled = false;
-                m_btnBrowse2.Enabled = false;
-                m_textBox1.Enabled = false;
+                m_textSoundFile.Enabled = false;
+                m_btnBrowseSound.Enabled = false;
+                m_textVideoFile.Enabled = false;
                 m_audioInputList.Enabled = false;
-                m_btnBrowse1.Enabled = false;
+                m_btnBrowseVideo.Enabled = false;
                 m_groupBoxAudioSource.Enabled = false;
 
                 string sTempPath = AudioSettings.GetInstance().GetResourceString(StringTable.GetString285());
-                m_btnSetting.Text = sTempPath;
+                m_btnStartStop.Text = sTempPath;
 
-                m_checkBoxEffectsA.Enabled = false;
-                m_checkBoxEffectsB.Enabled = false;
+                m_checkBoxVideoEffects.Enabled = false;
+                m_checkBoxSoundEffects.Enabled = false;
 
-                UpdateEffectsAEnabled(false);
-                UpdateEffectsBEnabled(false);
+                UpdateVideoEffectsEnabled(false);
+                UpdateSoundEffectsEnabled(false);
             }
 
             // The sync offset slider stays enabled in both states.
             m_tbSyncOffset.Enabled = true;
         }
 
-        private void UpdateEffectsAEnabled(bool bShow)
+        private void UpdateVideoEffectsEnabled(bool bShow)
         {
             if (bShow == true)
             {
-                m_labelEffectsA.Enabled = true;
-                m_btnEffectsA.Enabled = true;
+                m_labelVideoEffects.Enabled = true;
+                m_btnVideoEffects.Enabled = true;
             }
             else
             {
-                m_labelEffectsA.Enabled = false;
-                m_btnEffectsA.Enabled = false;
+                m_labelVideoEffects.Enabled = false;
+                m_btnVideoEffects.Enabled = false;
             }
         }
 
-        private void UpdateEffectsBEnabled(bool bShow)
+        private void UpdateSoundEffectsEnabled(bool bShow)
         {
             if (bShow == true)
             {
-                m_labelEffectsB.Enabled = true;
-                m_btnEffectsB.Enabled = true;
+                m_labelSoundEffects.Enabled = true;
+                m_btnSoundEffects.Enabled = true;
             }
             else
             {
-                m_labelEffectsB.Enabled = false;
-                m_btnEffectsB.Enabled = false;
+                m_labelSoundEffects.Enabled = false;
+                m_btnSoundEffects.Enabled = false;
             }
         }
 
@@ -679,12 +679,9 @@ namespace VirtualCameraApplication
         // 更新视频转场列表的名字
         private void UpdateEffectListName()
         {
-            string Text = StringTable.GetString62();
-            Text = PackageBackgroundEffectPath(m_TransEffectsA);
-            m_labelEffectsA.Text = Text;
+            m_labelVideoEffects.Text = PackageBackgroundEffectPath(m_videoEffects);
 
-            Text = PackageBackgroundEffectPath(m_TransEffectsB);
-            m_labelEffectsB.Text = Text;
+            m_labelSoundEffects.Text = PackageBackgroundEffectPath(m_soundEffects);
         }
 
         private void ShowSettings()
@@ -888,9 +885,7 @@ namespace VirtualCameraApplication
         /// </summary>
         private void StopProduct()
         {
-            int result = 0;
-
-            result = ReleaseCamera();
+            int result = ReleaseCamera();
             if (result == 0)
             {
                 m_bStarting = false;
@@ -915,25 +910,25 @@ namespace VirtualCameraApplication
 
         private int ReleaseCamera()
         {
-            var Handle = m_hCameraManager;
+            var hManager = m_hCameraManager;
 
             // With no camera manager handle there is nothing to release, and -1 is returned.
             // StopProduct then reports it like any other failure code.
-            if (Handle == IntPtr.Zero)
+            if (hManager == IntPtr.Zero)
                 return -1;
 
             int result = 0;
 
-            result = VirtualCameraApi.StopCamera(Handle);
+            result = VirtualCameraApi.StopCamera(hManager);
             if (result != 0) return result;
 
-            result = VirtualCameraApi.CloseCamera(Handle);
+            result = VirtualCameraApi.CloseCamera(hManager);
             if (result != 0) return result;
 
-            result = VirtualCameraApi.UninitializeCamera(Handle);
+            result = VirtualCameraApi.UninitializeCamera(hManager);
             if (result != 0) return result;
 
-            result = VirtualCameraApi.FreeCameraManager(Handle);
+            result = VirtualCameraApi.FreeCameraManager(hManager);
             if (result != 0) return result;
 
             result = VirtualCameraApi.ClearDeviceBuffer();
@@ -996,41 +991,41 @@ namespace VirtualCameraApplication
         private void m_audioOption_SelectedIndexChanged(object sender, EventArgs e)
         {
             // This stays Low when the device choice is neither 0 nor 1.
-            QualityLevel m_vGOption = QualityLevel.Low;
+            QualityLevel option = QualityLevel.Low;
 
 
             int nIndex = m_audioDeviceList.SelectedIndex;
 
             if (nIndex == 0)
             {
-                int nHotSelect = m_audioOption.SelectedIndex;
+                int nOption = m_audioOption.SelectedIndex;
 
-                if (nHotSelect == 0)
-                    m_vGOption = QualityLevel.Ultra;
-                else if (nHotSelect == 1)
-                    m_vGOption = QualityLevel.Low;
-                else if (nHotSelect == 2)
-                    m_vGOption = QualityLevel.Medium;
-                else if (nHotSelect == 3)
-                    m_vGOption = QualityLevel.High;
+                if (nOption == 0)
+                    option = QualityLevel.Ultra;
+                else if (nOption == 1)
+                    option = QualityLevel.Low;
+                else if (nOption == 2)
+                    option = QualityLevel.Medium;
+                else if (nOption == 3)
+                    option = QualityLevel.High;
                 else
-                    m_vGOption = QualityLevel.Low;
+                    option = QualityLevel.Low;
             }
             else if (nIndex == 1)
             {
-                int nHotSelect = m_audioOption.SelectedIndex;
+                int nOption = m_audioOption.SelectedIndex;
 
-                if (nHotSelect == 0)
-                    m_vGOption = QualityLevel.Low;
-                else if (nHotSelect == 1)
-                    m_vGOption = QualityLevel.Medium;
-                else if (nHotSelect == 2)
-                    m_vGOption = QualityLevel.High;
+                if (nOption == 0)
+                    option = QualityLevel.Low;
+                else if (nOption == 1)
+                    option = QualityLevel.Medium;
+                else if (nOption == 2)
+                    option = QualityLevel.High;
                 else
-                    m_vGOption = QualityLevel.Low;
+                    option = QualityLevel.Low;
             }
 
-            AudioOptionVisible(m_vGOption);
+            AudioOptionVisible(option);
         }
 
         #endregion
@@ -1209,7 +1204,7 @@ namespace VirtualCameraApplication
             AudioSettings.GetInstance().RunCommand1();
         }
 
-        private void CheckAndUpdateProduct(object sender, EventArgs e)
+        private void menuStartNow_Click(object sender, EventArgs e)
         {
             RunCaptureAsync(true);
         }
@@ -1218,7 +1213,7 @@ namespace VirtualCameraApplication
         /// One button toggles start and stop. The authorization check runs first, so an expired
         /// trial can neither start nor stop the camera from here.
         /// </summary>
-        private void m_btnSetting_Click(object sender, EventArgs e)
+        private void m_btnStartStop_Click(object sender, EventArgs e)
         {
             if (StopProductAuthorization())
                 return;
@@ -1256,7 +1251,7 @@ namespace VirtualCameraApplication
         /// Unknown indexes are treated as choice 0. The option list is rebuilt after the panel
         /// switch, so the option panels match the new choice.
         /// </summary>
-        private void AudioDeviceList_Click(object sender, EventArgs e)
+        private void m_audioDeviceList_SelectedIndexChanged(object sender, EventArgs e)
         {
             int nIndex = m_audioDeviceList.SelectedIndex;
 
@@ -1286,40 +1281,40 @@ namespace VirtualCameraApplication
             InstallVideoDevice();
         }
 
-        private void m_checkBoxEffectsA_CheckStateChanged(object sender, EventArgs e)
+        private void m_checkBoxVideoEffects_CheckStateChanged(object sender, EventArgs e)
         {
-            UpdateEffectsAEnabled(m_checkBoxEffectsA.Checked);
+            UpdateVideoEffectsEnabled(m_checkBoxVideoEffects.Checked);
         }
 
-        private void m_checkBoxEffectsB_CheckStateChanged(object sender, EventArgs e)
+        private void m_checkBoxSoundEffects_CheckStateChanged(object sender, EventArgs e)
         {
-            UpdateEffectsBEnabled(m_checkBoxEffectsB.Checked);
+            UpdateSoundEffectsEnabled(m_checkBoxSoundEffects.Checked);
         }
 
         /// <summary>
         /// The dialog edits the list it is given, and whatever the dialog exposes afterwards
         /// replaces the field. The label is refreshed even when the dialog was cancelled.
         /// </summary>
-        private void EditEffectsA_Click(object sender, EventArgs e)
+        private void EditVideoEffects_Click(object sender, EventArgs e)
         {
             using FormEffectsManager effectManager = new FormEffectsManager();
             effectManager.EffectKind = UpdateSources.SecondGroupKind;
-            effectManager.Effects = m_TransEffectsA;
+            effectManager.Effects = m_videoEffects;
             effectManager.ShowDialog();
-            m_TransEffectsA = effectManager.Effects;
+            m_videoEffects = effectManager.Effects;
             UpdateEffectListName();
         }
 
         /// <summary>
-        /// Same flow as effects A, but with the other effect kind and list.
+        /// Same flow as the video effects, but with the sound effect kind and list.
         /// </summary>
-        private void EditEffectsB_Click(object sender, EventArgs e)
+        private void EditSoundEffects_Click(object sender, EventArgs e)
         {
-            using FormEffectsManager TransWindow = new FormEffectsManager();
-            TransWindow.EffectKind = UpdateSources.FirstGroupKind;
-            TransWindow.Effects = m_TransEffectsB;
-            TransWindow.ShowDialog();
-            m_TransEffectsB = TransWindow.Effects;
+            using FormEffectsManager effectManager = new FormEffectsManager();
+            effectManager.EffectKind = UpdateSources.FirstGroupKind;
+            effectManager.Effects = m_soundEffects;
+            effectManager.ShowDialog();
+            m_soundEffects = effectManager.Effects;
             UpdateEffectListName();
         }
 
@@ -1356,15 +1351,15 @@ namespace VirtualCameraApplication
             AdjustMonitorControlSizeDPI(size);
         }
 
-        void UpdateMenuJPGAndIcon(ImageList list)
+        void UpdateHelpMenuImages(ImageList list)
         {
-            m_menuItem11.Image = list.Images[0];
-            m_menuItem14.Image = list.Images[1];
-            m_menuItem7.Image = list.Images[2];
-            m_menuItem8.Image = list.Images[3];
-            m_menuItem9.Image = list.Images[4];
-            m_menuItem10.Image = list.Images[5];
-            m_menuItem12.Image = list.Images[6];
+            m_menuHelpTopics.Image = list.Images[0];
+            m_menuUserGuide.Image = list.Images[1];
+            m_menuCheckUpdates.Image = list.Images[2];
+            m_menuValidate.Image = list.Images[3];
+            m_menuRefreshLicense.Image = list.Images[4];
+            m_menuAbout.Image = list.Images[5];
+            m_menuHomePage.Image = list.Images[6];
         }
 
         /// <summary>
@@ -1396,23 +1391,23 @@ namespace VirtualCameraApplication
                 return;
 
             bool bSoundOnly = m_audioDeviceList.SelectedIndex == 1;
-            var Handle = VirtualCameraApi.CreateCameraManager(
+            var hManager = VirtualCameraApi.CreateCameraManager(
                 bSoundOnly ? VirtualCameraApi.AlternateDeviceType : VirtualCameraApi.DefaultDeviceType,
                 bSoundOnly ? VirtualCameraApi.SecondaryCameraType : VirtualCameraApi.DefaultCameraType);
 
-            VirtualCameraApi.SetVideoTransferProgressCallback(Handle, m_videoProgressCallback);
-            VirtualCameraApi.SetVideoTransferCompleteCallback(Handle, m_videoCompleteCallback);
-            VirtualCameraApi.SetAudioTransferProgressCallback(Handle, m_audioProgressCallback);
-            VirtualCameraApi.SetAudioTransferCompleteCallback(Handle, m_audioCompleteCallback);
+            VirtualCameraApi.SetVideoTransferProgressCallback(hManager, m_videoProgressCallback);
+            VirtualCameraApi.SetVideoTransferCompleteCallback(hManager, m_videoCompleteCallback);
+            VirtualCameraApi.SetAudioTransferProgressCallback(hManager, m_audioProgressCallback);
+            VirtualCameraApi.SetAudioTransferCompleteCallback(hManager, m_audioCompleteCallback);
 
-            VirtualCameraApi.SetCaptureType(Handle, m_nCaptureType);
-            VirtualCameraApi.SetRecordMouse(Handle, m_bRecordMouse);
-            VirtualCameraApi.SetVideoEffectEnabled(Handle, m_checkBoxEffectsA.Checked, PackageEffectPath(m_TransEffectsA));
-            VirtualCameraApi.SetSoundEffectEnabled(Handle, m_checkBoxEffectsB.Checked, PackageEffectPath(m_TransEffectsB));
+            VirtualCameraApi.SetCaptureType(hManager, m_nCaptureType);
+            VirtualCameraApi.SetRecordMouse(hManager, m_bRecordMouse);
+            VirtualCameraApi.SetVideoEffectEnabled(hManager, m_checkBoxVideoEffects.Checked, PackageEffectPath(m_videoEffects));
+            VirtualCameraApi.SetSoundEffectEnabled(hManager, m_checkBoxSoundEffects.Checked, PackageEffectPath(m_soundEffects));
 
             // The slider gives the sound's offset in milliseconds; the camera takes 100 ns units.
             m_lAdjustmentPts = m_tbSyncOffset.Value * 10000L;
-            VirtualCameraApi.SetAdjustmentPts(Handle, m_lAdjustmentPts);
+            VirtualCameraApi.SetAdjustmentPts(hManager, m_lAdjustmentPts);
 
             // The picture: the screen, the chosen video file, or none.
             string sVideo = StringTable.GetString62();
@@ -1423,37 +1418,37 @@ namespace VirtualCameraApplication
             }
             else if (m_optionLevel == QualityLevel.Medium)
             {
-                sVideo = m_textBox1.Text;
+                sVideo = m_textVideoFile.Text;
                 nVideoMode = VirtualCameraApi.SecondaryCaptureMode;
             }
 
             // The sound: the chosen sound file, or else the selected microphone.
             string sAudio = GetSelectedInputId();
             int nAudioMode = VirtualCameraApi.PrimaryCaptureMode;
-            if (m_sourceState == ToggleState.Off && m_textBox2.Text.Length > 0)
+            if (m_sourceState == ToggleState.Off && m_textSoundFile.Text.Length > 0)
             {
-                sAudio = m_textBox2.Text;
+                sAudio = m_textSoundFile.Text;
                 nAudioMode = VirtualCameraApi.SecondaryCaptureMode;
             }
 
-            int result = VirtualCameraApi.InitializeCamera(Handle);
+            int result = VirtualCameraApi.InitializeCamera(hManager);
             if (result == 0)
-                result = VirtualCameraApi.OpenCamera(Handle, sVideo, nVideoMode, sAudio, nAudioMode);
+                result = VirtualCameraApi.OpenCamera(hManager, sVideo, nVideoMode, sAudio, nAudioMode);
             if (result == 0)
-                result = VirtualCameraApi.StartCamera(Handle, m_dOffsetX, m_dOffsetY, AudioSettings.DefaultWidth, AudioSettings.DefaultHeight);
+                result = VirtualCameraApi.StartCamera(hManager, m_dOffsetX, m_dOffsetY, AudioSettings.DefaultWidth, AudioSettings.DefaultHeight);
 
             if (result != 0)
             {
-                VirtualCameraApi.CloseCamera(Handle);
-                VirtualCameraApi.UninitializeCamera(Handle);
-                VirtualCameraApi.FreeCameraManager(Handle);
+                VirtualCameraApi.CloseCamera(hManager);
+                VirtualCameraApi.UninitializeCamera(hManager);
+                VirtualCameraApi.FreeCameraManager(hManager);
                 m_hCameraManager = IntPtr.Zero;
                 string sMessage = string.Format(AudioSettings.GetInstance().GetResourceString(StringTable.GetString297()), result);
                 AudioSettings.GetInstance().ShowMessage(sMessage);
                 return;
             }
 
-            m_hCameraManager = Handle;
+            m_hCameraManager = hManager;
             m_bStarting = true;
             UpdateUIEnableStatus(false);
             m_timerPreview.Enabled = true;
@@ -1561,16 +1556,16 @@ namespace VirtualCameraApplication
             m_labelStatus.Text = string.Format(AudioSettings.GetInstance().GetResourceString("TransferStatus"), nVideo, nAudio);
         }
 
-        private void m_btnBrowse1_Click(object sender, EventArgs e)
+        private void m_btnBrowseVideo_Click(object sender, EventArgs e)
         {
-            if (m_openFileDialog1.ShowDialog() == DialogResult.OK)
-                m_textBox1.Text = m_openFileDialog1.FileName;
+            if (m_openVideoFileDialog.ShowDialog() == DialogResult.OK)
+                m_textVideoFile.Text = m_openVideoFileDialog.FileName;
         }
 
-        private void m_btnBrowse2_Click(object sender, EventArgs e)
+        private void m_btnBrowseSound_Click(object sender, EventArgs e)
         {
-            if (m_openFileDialog2.ShowDialog() == DialogResult.OK)
-                m_textBox2.Text = m_openFileDialog2.FileName;
+            if (m_openSoundFileDialog.ShowDialog() == DialogResult.OK)
+                m_textSoundFile.Text = m_openSoundFileDialog.FileName;
         }
 
         /// <summary>
