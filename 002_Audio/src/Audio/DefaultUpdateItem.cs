@@ -9,7 +9,7 @@ public class DefaultUpdateItem : UpdateItem
 
 	/// <summary>
 	/// Returns a single item with one visible count. Its label reuses the label string of
-	/// second-group item A.
+	/// the grayscale effect.
 	/// </summary>
 	public static List<DefaultUpdateItem> CreateDefaultList()
 	{

@@ -6,18 +6,18 @@ public class UpdateItemFactory
 {
 	/// <summary>
 	/// Builds an item only for a known pair of group kind and item id, and returns null for
-	/// anything else. Item ids are checked only within their own group, so first-group id 0 is not
-	/// looked up under the second group.
+	/// anything else. Item ids are checked only within their own group, so sound effect id 0 is not
+	/// looked up under the video effects.
 	/// </summary>
 	public static UpdateItem CreateUpdateItem(int itemId, int groupKind)
 	{
-		if (groupKind == UpdateSources.FirstGroupKind)
+		if (groupKind == UpdateSources.SoundEffectKind)
 		{
-			if (itemId == UpdateSources.FirstGroupItemA)
+			if (itemId == UpdateSources.VolumeEffect)
 			{
 				return new ExtendedUpdateItem
 				{
-					TargetType = UpdateSources.FirstGroupItemA,
+					TargetType = UpdateSources.VolumeEffect,
 					Label = StringTable.GetString136(),
 					Caption = StringTable.GetString137(),
 					Description = StringTable.GetString62(),
@@ -25,11 +25,11 @@ public class UpdateItemFactory
 					Footer = AudioSettings.GetInstance().GetResourceString(StringTable.GetString139())
 				};
 			}
-			if (itemId == UpdateSources.FirstGroupItemB)
+			if (itemId == UpdateSources.PitchEffect)
 			{
 				return new ExtendedUpdateItem
 				{
-					TargetType = UpdateSources.FirstGroupItemB,
+					TargetType = UpdateSources.PitchEffect,
 					Label = StringTable.GetString140(),
 					Caption = StringTable.GetString141(),
 					Description = StringTable.GetString142(),
@@ -39,13 +39,13 @@ public class UpdateItemFactory
 			}
 			return null;
 		}
-		if (groupKind == UpdateSources.SecondGroupKind)
+		if (groupKind == UpdateSources.VideoEffectKind)
 		{
-			if (itemId == UpdateSources.SecondGroupItemA)
+			if (itemId == UpdateSources.GrayscaleEffect)
 			{
 				return new ExtendedUpdateItem
 				{
-					TargetType = UpdateSources.SecondGroupItemA,
+					TargetType = UpdateSources.GrayscaleEffect,
 					Label = StringTable.GetString145(),
 					Caption = StringTable.GetString146(),
 					Description = StringTable.GetString147(),
@@ -53,11 +53,11 @@ public class UpdateItemFactory
 					Footer = AudioSettings.GetInstance().GetResourceString(StringTable.GetString149())
 				};
 			}
-			if (itemId == UpdateSources.SecondGroupItemB)
+			if (itemId == UpdateSources.MirrorEffect)
 			{
 				return new ExtendedUpdateItem
 				{
-					TargetType = UpdateSources.SecondGroupItemB,
+					TargetType = UpdateSources.MirrorEffect,
 					Label = StringTable.GetString150(),
 					Caption = StringTable.GetString151(),
 					Description = StringTable.GetString152(),
@@ -65,11 +65,11 @@ public class UpdateItemFactory
 					Footer = AudioSettings.GetInstance().GetResourceString(StringTable.GetString154())
 				};
 			}
-			if (itemId == UpdateSources.SecondGroupItemC)
+			if (itemId == UpdateSources.ColorEffect)
 			{
 				return new ExtendedUpdateItem
 				{
-					TargetType = UpdateSources.SecondGroupItemC,
+					TargetType = UpdateSources.ColorEffect,
 					Label = StringTable.GetString155(),
 					Caption = StringTable.GetString156(),
 					Description = StringTable.GetString157(),

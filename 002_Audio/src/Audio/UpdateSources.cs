@@ -3,39 +3,39 @@ using System.Collections.Generic;
 namespace Audio;
 
 /// <summary>
-/// The item ids in the second group start at 10000, so they never collide with those in the first
-/// group.
+/// The video effect ids start at 10000, so they never collide with those of the sound
+/// effects.
 /// </summary>
 public class UpdateSources
 {
-	public static int FirstGroupKind = 0;
+	public static int SoundEffectKind = 0;
 
-	public static int SecondGroupKind = 1;
+	public static int VideoEffectKind = 1;
 
-	public static int FirstGroupItemA = 0;
+	public static int VolumeEffect = 0;
 
-	public static int FirstGroupItemB = 1;
+	public static int PitchEffect = 1;
 
-	public static int SecondGroupItemA = 10000;
+	public static int GrayscaleEffect = 10000;
 
-	public static int SecondGroupItemB = 10001;
+	public static int MirrorEffect = 10001;
 
-	public static int SecondGroupItemC = 10002;
+	public static int ColorEffect = 10002;
 
 	/// <summary>
-	/// Items are returned in fixed order A then B. Nulls from the factory are dropped, so the list
-	/// may be shorter or empty.
+	/// Items are returned in fixed order, volume then pitch. Nulls from the factory are dropped, so
+	/// the list may be shorter or empty.
 	/// </summary>
-	public static List<UpdateItem> GetFirstGroupItems()
+	public static List<UpdateItem> GetSoundEffects()
 	{
 		List<UpdateItem> list = new List<UpdateItem>();
 		UpdateItem item = null;
-		item = UpdateItemFactory.CreateUpdateItem(FirstGroupItemA, FirstGroupKind);
+		item = UpdateItemFactory.CreateUpdateItem(VolumeEffect, SoundEffectKind);
 		if (item != null)
 		{
 			list.Add(item);
 		}
-		item = UpdateItemFactory.CreateUpdateItem(FirstGroupItemB, FirstGroupKind);
+		item = UpdateItemFactory.CreateUpdateItem(PitchEffect, SoundEffectKind);
 		if (item != null)
 		{
 			list.Add(item);
@@ -44,23 +44,23 @@ public class UpdateSources
 	}
 
 	/// <summary>
-	/// Items are returned in order A, B, C, skipping any the factory did not build.
+	/// Items are returned in order grayscale, mirror, colour, skipping any the factory did not build.
 	/// </summary>
-	public static List<UpdateItem> GetSecondGroupItems()
+	public static List<UpdateItem> GetVideoEffects()
 	{
 		List<UpdateItem> list = new List<UpdateItem>();
 		UpdateItem item = null;
-		item = UpdateItemFactory.CreateUpdateItem(SecondGroupItemA, SecondGroupKind);
+		item = UpdateItemFactory.CreateUpdateItem(GrayscaleEffect, VideoEffectKind);
 		if (item != null)
 		{
 			list.Add(item);
 		}
-		item = UpdateItemFactory.CreateUpdateItem(SecondGroupItemB, SecondGroupKind);
+		item = UpdateItemFactory.CreateUpdateItem(MirrorEffect, VideoEffectKind);
 		if (item != null)
 		{
 			list.Add(item);
 		}
-		item = UpdateItemFactory.CreateUpdateItem(SecondGroupItemC, SecondGroupKind);
+		item = UpdateItemFactory.CreateUpdateItem(ColorEffect, VideoEffectKind);
 		if (item != null)
 		{
 			list.Add(item);

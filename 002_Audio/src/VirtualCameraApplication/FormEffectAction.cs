@@ -13,7 +13,7 @@ public class FormEffectAction : Form
     /// Chooses which effect list is loaded and which title strings are shown; must be set before
     /// the dialog is shown, since it is read in the Load handler.
     /// </summary>
-    public int EffectKind = UpdateSources.SecondGroupKind;
+    public int EffectKind = UpdateSources.VideoEffectKind;
 
     public int EditMode = AudioSettings.ModeAdd;
 
@@ -94,7 +94,7 @@ public class FormEffectAction : Form
         var openTag = StringTable.GetString62();
 
         // Any kind or mode not listed keeps both strings at their initial value.
-        if (EffectKind == UpdateSources.SecondGroupKind)
+        if (EffectKind == UpdateSources.VideoEffectKind)
         {
             if (EditMode == AudioSettings.ModeAdd)
                 (messageFormat, openTag) =
@@ -109,7 +109,7 @@ public class FormEffectAction : Form
                     AudioSettings.GetInstance().GetResourceString(StringTable.GetString173())
                 );
         }
-        else if (EffectKind == UpdateSources.FirstGroupKind)
+        else if (EffectKind == UpdateSources.SoundEffectKind)
         {
             if (EditMode == AudioSettings.ModeAdd)
                 (messageFormat, openTag) =
@@ -172,7 +172,7 @@ public class FormEffectAction : Form
         int posTop = groupBox_Option.Top;
         int posLeft = groupBox_Option.Left;
 
-        if (type == UpdateSources.FirstGroupItemA)
+        if (type == UpdateSources.VolumeEffect)
         {
             groupBox_Strength.Visible = true;
             groupBox_Strength.Top = posTop;
@@ -181,14 +181,14 @@ public class FormEffectAction : Form
             // value is unchanged and ValueChanged does not fire.
             EventTrackBarStrengthChanged(trackBar_Strength, new EventArgs());
         }
-        if (type == UpdateSources.FirstGroupItemB)
+        if (type == UpdateSources.PitchEffect)
         {
             groupBox_Intensity.Visible = true;
             groupBox_Intensity.Top = posTop;
             groupBox_Intensity.Left = posLeft;
             EventTrackBarIntensityChanged(trackBar_Intensity, new EventArgs());
         }
-        if (type == UpdateSources.SecondGroupItemC)
+        if (type == UpdateSources.ColorEffect)
         {
             groupBox_Color.Visible = true;
             groupBox_Color.Top = posTop;
@@ -197,8 +197,8 @@ public class FormEffectAction : Form
             EventTrackBarColorBurnConstrast(trackBar_ColorContrast, new EventArgs());
             EventTrackBarColorBurnExposure(trackBar_ColorExposure, new EventArgs());
         }
-        if (type == UpdateSources.SecondGroupItemA ||
-            type == UpdateSources.SecondGroupItemB)
+        if (type == UpdateSources.GrayscaleEffect ||
+            type == UpdateSources.MirrorEffect)
         {
             groupBox_Option.Visible = true;
             groupBox_Option.Top = posTop;
@@ -217,13 +217,13 @@ public class FormEffectAction : Form
     private void EventFormLoaded(object? sender, EventArgs e)
     {
         // Load the list of available effects.
-        if (EffectKind == UpdateSources.SecondGroupKind)
+        if (EffectKind == UpdateSources.VideoEffectKind)
         {
-            effectList = UpdateSources.GetSecondGroupItems();
+            effectList = UpdateSources.GetVideoEffects();
         }
-        else if (EffectKind == UpdateSources.FirstGroupKind)
+        else if (EffectKind == UpdateSources.SoundEffectKind)
         {
-            effectList = UpdateSources.GetFirstGroupItems();
+            effectList = UpdateSources.GetSoundEffects();
         }
 
         ControlUpdateEffect();
@@ -267,7 +267,7 @@ public class FormEffectAction : Form
 
                 int id = SelectedEffect.TargetType;
 
-                if (id == UpdateSources.FirstGroupItemA)
+                if (id == UpdateSources.VolumeEffect)
                 {
                     var text = SelectedEffect.Note;
 
@@ -285,7 +285,7 @@ public class FormEffectAction : Form
                     trackBar_Strength.Value = value;
                     EventTrackBarStrengthChanged(trackBar_Strength, new EventArgs());
                 }
-                if (id == UpdateSources.FirstGroupItemB)
+                if (id == UpdateSources.PitchEffect)
                 {
                     var text = SelectedEffect.Note;
 
@@ -303,7 +303,7 @@ public class FormEffectAction : Form
                     trackBar_Intensity.Value = value;
                     EventTrackBarIntensityChanged(trackBar_Intensity, new EventArgs());
                 }
-                if (id == UpdateSources.SecondGroupItemC)
+                if (id == UpdateSources.ColorEffect)
                 {
                     var text = SelectedEffect.Note;
 
@@ -378,7 +378,7 @@ public class FormEffectAction : Form
         }
 
         int id = SelectedEffect.TargetType;
-        if (id == UpdateSources.FirstGroupItemA)
+        if (id == UpdateSources.VolumeEffect)
         {
             // The 1.0f makes this a float division; without it, integer division would lose the
             // tenths.
@@ -394,7 +394,7 @@ public class FormEffectAction : Form
             SelectedEffect.Note = infoText;
         }
 
-        if (id == UpdateSources.FirstGroupItemB)
+        if (id == UpdateSources.PitchEffect)
         {
             double value = trackBar_Intensity.Value * 1.0f / 100;
             var infoText = string.Format
@@ -405,7 +405,7 @@ public class FormEffectAction : Form
             SelectedEffect.Note = infoText;
         }
 
-        if (id == UpdateSources.SecondGroupItemC)
+        if (id == UpdateSources.ColorEffect)
         {
             int compen = trackBar_ColorBurn.Value;
             int contrast = trackBar_ColorContrast.Value;

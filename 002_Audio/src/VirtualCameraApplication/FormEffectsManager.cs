@@ -11,7 +11,7 @@ public partial class FormEffectsManager : Form
     /// </summary>
     public List<UpdateItem>? Effects;
 
-    public int EffectKind = UpdateSources.SecondGroupKind;
+    public int EffectKind = UpdateSources.VideoEffectKind;
 
     private System.ComponentModel.IContainer? components = null;
     private ListView listView_Items;
@@ -30,13 +30,13 @@ public partial class FormEffectsManager : Form
 
     private void ControlLocalization()
     {
-        if (EffectKind == UpdateSources.SecondGroupKind)
+        if (EffectKind == UpdateSources.VideoEffectKind)
         {
             string title = AudioSettings.GetInstance().GetResourceString(StringTable.GetString216());
             this.Text = title;
             return;
         }
-        if (EffectKind == UpdateSources.FirstGroupKind)
+        if (EffectKind == UpdateSources.SoundEffectKind)
         {
             string title = AudioSettings.GetInstance().GetResourceString(StringTable.GetString217());
             this.Text = title;

@@ -1298,7 +1298,7 @@ namespace VirtualCameraApplication
         private void EditVideoEffects_Click(object sender, EventArgs e)
         {
             using FormEffectsManager effectManager = new FormEffectsManager();
-            effectManager.EffectKind = UpdateSources.SecondGroupKind;
+            effectManager.EffectKind = UpdateSources.VideoEffectKind;
             effectManager.Effects = m_videoEffects;
             effectManager.ShowDialog();
             m_videoEffects = effectManager.Effects;
@@ -1311,7 +1311,7 @@ namespace VirtualCameraApplication
         private void EditSoundEffects_Click(object sender, EventArgs e)
         {
             using FormEffectsManager effectManager = new FormEffectsManager();
-            effectManager.EffectKind = UpdateSources.FirstGroupKind;
+            effectManager.EffectKind = UpdateSources.SoundEffectKind;
             effectManager.Effects = m_soundEffects;
             effectManager.ShowDialog();
             m_soundEffects = effectManager.Effects;
