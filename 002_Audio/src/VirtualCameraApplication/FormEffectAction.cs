@@ -86,24 +86,24 @@ public class FormEffectAction : Form
         return defaultValue;
     }
 
-    private void ControlUpdateColon()
+    private void ControlUpdateTitle()
     {
         #region Parameter Display Update
 
-        var messageFormat = StringTable.GetString62();
-        var openTag = StringTable.GetString62();
+        var title = StringTable.GetString62();
+        var buttonText = StringTable.GetString62();
 
         // Any kind or mode not listed keeps both strings at their initial value.
         if (EffectKind == UpdateSources.VideoEffectKind)
         {
             if (EditMode == AudioSettings.ModeAdd)
-                (messageFormat, openTag) =
+                (title, buttonText) =
                 (
                     AudioSettings.GetInstance().GetResourceString(StringTable.GetString170()),
                     AudioSettings.GetInstance().GetResourceString(StringTable.GetString171())
                 );
             else if (EditMode == AudioSettings.ModeEdit)
-                (messageFormat, openTag) =
+                (title, buttonText) =
                 (
                     AudioSettings.GetInstance().GetResourceString(StringTable.GetString172()),
                     AudioSettings.GetInstance().GetResourceString(StringTable.GetString173())
@@ -112,13 +112,13 @@ public class FormEffectAction : Form
         else if (EffectKind == UpdateSources.SoundEffectKind)
         {
             if (EditMode == AudioSettings.ModeAdd)
-                (messageFormat, openTag) =
+                (title, buttonText) =
                 (
                     AudioSettings.GetInstance().GetResourceString(StringTable.GetString174()),
                     AudioSettings.GetInstance().GetResourceString(StringTable.GetString171())
                 );
             else if (EditMode == AudioSettings.ModeEdit)
-                (messageFormat, openTag) =
+                (title, buttonText) =
                 (
                     AudioSettings.GetInstance().GetResourceString(StringTable.GetString175()),
                     AudioSettings.GetInstance().GetResourceString(StringTable.GetString173())
@@ -126,8 +126,8 @@ public class FormEffectAction : Form
         }
 
         #endregion
-        this.Text = messageFormat;
-        button_Select.Text = openTag;
+        this.Text = title;
+        button_Select.Text = buttonText;
     }
 
     #region Control Update
@@ -193,9 +193,9 @@ public class FormEffectAction : Form
             groupBox_Color.Visible = true;
             groupBox_Color.Top = posTop;
             groupBox_Color.Left = posLeft;
-            EventTrackBarColorBurnCompensation(trackBar_ColorBurn, new EventArgs());
-            EventTrackBarColorBurnConstrast(trackBar_ColorContrast, new EventArgs());
-            EventTrackBarColorBurnExposure(trackBar_ColorExposure, new EventArgs());
+            EventTrackBarColorBurnChanged(trackBar_ColorBurn, new EventArgs());
+            EventTrackBarColorContrastChanged(trackBar_ColorContrast, new EventArgs());
+            EventTrackBarColorExposureChanged(trackBar_ColorExposure, new EventArgs());
         }
         if (type == UpdateSources.GrayscaleEffect ||
             type == UpdateSources.MirrorEffect)
@@ -319,7 +319,7 @@ public class FormEffectAction : Form
                     value = (int)Math.Round(ConvertValueFromTagText(text, tag, value) * resolution);
 
                     trackBar_ColorBurn.Value = value;
-                    EventTrackBarColorBurnCompensation(trackBar_ColorBurn, new EventArgs());
+                    EventTrackBarColorBurnChanged(trackBar_ColorBurn, new EventArgs());
 
                     tag = StringTable.GetString179();
                     resolution = 1;
@@ -327,7 +327,7 @@ public class FormEffectAction : Form
                     value = (int)Math.Round(ConvertValueFromTagText(text, tag, value) * resolution);
 
                     trackBar_ColorContrast.Value = value;
-                    EventTrackBarColorBurnConstrast(trackBar_ColorContrast, new EventArgs());
+                    EventTrackBarColorContrastChanged(trackBar_ColorContrast, new EventArgs());
 
                     tag = StringTable.GetString180();
                     resolution = 10;
@@ -335,7 +335,7 @@ public class FormEffectAction : Form
                     value = (int)Math.Round(ConvertValueFromTagText(text, tag, value) * resolution);
 
                     trackBar_ColorExposure.Value = value;
-                    EventTrackBarColorBurnExposure(trackBar_ColorExposure, new EventArgs());
+                    EventTrackBarColorExposureChanged(trackBar_ColorExposure, new EventArgs());
                 }
             }
         }
@@ -343,7 +343,7 @@ public class FormEffectAction : Form
         #endregion
         // Runs last so the title and OK button text match the mode after the list and sliders are
         // set up.
-        ControlUpdateColon();
+        ControlUpdateTitle();
     }
     #endregion
 
@@ -407,17 +407,17 @@ public class FormEffectAction : Form
 
         if (id == UpdateSources.ColorEffect)
         {
-            int compen = trackBar_ColorBurn.Value;
+            int burn = trackBar_ColorBurn.Value;
             int contrast = trackBar_ColorContrast.Value;
             int exposure = trackBar_ColorExposure.Value;
-            double compenV = compen * 1.0f / 10;
+            double burnV = burn * 1.0f / 10;
             double contrastV = contrast * 1.0f;
             double exposureV = exposure * 1.0f / 10;
 
             var infoText = string.Format
             (
                 StringTable.GetString183(),
-                compenV,
+                burnV,
                 contrastV,
                 exposureV
             );
@@ -491,7 +491,7 @@ public class FormEffectAction : Form
         label_IntensityValue.Text = text;
     }
 
-    private void EventTrackBarColorBurnCompensation(object? sender, EventArgs e)
+    private void EventTrackBarColorBurnChanged(object? sender, EventArgs e)
     {
         string text = StringTable.GetString62();
         int val = trackBar_ColorBurn.Value;
@@ -501,7 +501,7 @@ public class FormEffectAction : Form
         label_ColorBurnValue.Text = text;
     }
 
-    private void EventTrackBarColorBurnConstrast(object? sender, EventArgs e)
+    private void EventTrackBarColorContrastChanged(object? sender, EventArgs e)
     {
         string text = StringTable.GetString62();
         int val = trackBar_ColorContrast.Value;
@@ -510,7 +510,7 @@ public class FormEffectAction : Form
         label_ColorContrastValue.Text = text;
     }
 
-    private void EventTrackBarColorBurnExposure(object? sender, EventArgs e)
+    private void EventTrackBarColorExposureChanged(object? sender, EventArgs e)
     {
         string text = StringTable.GetString62();
         int val = trackBar_ColorExposure.Value;
@@ -680,7 +680,7 @@ public class FormEffectAction : Form
         trackBar_ColorExposure.Maximum = 30;
         trackBar_ColorExposure.Name = StringTable.GetString211();
         trackBar_ColorExposure.Value = 10;
-        trackBar_ColorExposure.ValueChanged += EventTrackBarColorBurnExposure;
+        trackBar_ColorExposure.ValueChanged += EventTrackBarColorExposureChanged;
 
         resources.ApplyResources(trackBar_ColorContrast, StringTable.GetString212());
         trackBar_ColorContrast.Maximum = 100;
@@ -688,7 +688,7 @@ public class FormEffectAction : Form
         trackBar_ColorContrast.Name = StringTable.GetString212();
         trackBar_ColorContrast.TickFrequency = 10;
         trackBar_ColorContrast.Value = 1;
-        trackBar_ColorContrast.ValueChanged += EventTrackBarColorBurnConstrast;
+        trackBar_ColorContrast.ValueChanged += EventTrackBarColorContrastChanged;
 
         resources.ApplyResources(label_Color3, StringTable.GetString213());
         label_Color3.Name = StringTable.GetString213();
@@ -696,7 +696,7 @@ public class FormEffectAction : Form
         resources.ApplyResources(trackBar_ColorBurn, StringTable.GetString214());
         trackBar_ColorBurn.Minimum = -10;
         trackBar_ColorBurn.Name = StringTable.GetString214();
-        trackBar_ColorBurn.ValueChanged += EventTrackBarColorBurnCompensation;
+        trackBar_ColorBurn.ValueChanged += EventTrackBarColorBurnChanged;
 
         resources.ApplyResources(this, StringTable.GetString75());
         AutoScaleMode = AutoScaleMode.Font;
