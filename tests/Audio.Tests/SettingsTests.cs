@@ -44,7 +44,7 @@ public class SettingsTests
             Get<NumericUpDown>(dialog, "m_cCropHeight").Value = 120;
         });
         Assert.True(AudioSettings.GetInstance().IsRegistered());
-        Assert.Equal(-120, AudioSettings.GetInstance().GetCurrentIndex());
+        Assert.Equal(-120, AudioSettings.GetInstance().GetCropHeight());
 
         Settings(main, "toolSettings_Click", dialog =>
         {
@@ -62,7 +62,7 @@ public class SettingsTests
             Get<ComboBox>(dialog, "m_cCropDirection").SelectedIndex = 0;
         });
         Assert.True(AudioSettings.GetInstance().IsRegistered());
-        Assert.Equal(120, AudioSettings.GetInstance().GetCurrentIndex());
+        Assert.Equal(120, AudioSettings.GetInstance().GetCropHeight());
 
         Settings(main, "menuSettings_Click", dialog => ClickBox(dialog, "m_cCheckCaptureScreen"));
         Assert.False(AudioSettings.GetInstance().IsRegistered());
@@ -72,7 +72,7 @@ public class SettingsTests
     public void DefaultsResetCaptureAndCropOnlyAndCancelSavesNothing()
     {
         Reset();
-        AudioSettings.GetInstance().SetCurrentIndex(-300);
+        AudioSettings.GetInstance().SetCropHeight(-300);
         AudioSettings.GetInstance().SetCaptureTrimming(true);
         AudioSettings.GetInstance().SetCaptureHandle(false);
         using FormMain main = ShowMain();
@@ -88,7 +88,7 @@ public class SettingsTests
             Assert.True(Get<CheckBox>(dialog, "m_cCheckTrimmimg").Checked);
             Assert.Equal(1, Get<ComboBox>(dialog, "m_cDuplicatedOption").SelectedIndex);
         }, "m_cButtonCancel");
-        Assert.Equal(-300, AudioSettings.GetInstance().GetCurrentIndex());
+        Assert.Equal(-300, AudioSettings.GetInstance().GetCropHeight());
         Assert.False(AudioSettings.GetInstance().CaptureHandle());
         Assert.Equal(0, AudioSettings.GetInstance().DuplicatedOptionValue());
     }
@@ -97,7 +97,7 @@ public class SettingsTests
     public void CropHeightIsHeldInRange()
     {
         Reset();
-        AudioSettings.GetInstance().SetCurrentIndex(0);
+        AudioSettings.GetInstance().SetCropHeight(0);
         using FormMain main = ShowMain();
         Settings(main, "menuSettings_Click", dialog =>
         {
@@ -105,6 +105,6 @@ public class SettingsTests
             height.Value = 5000;
             Assert.Equal(3000, height.Value);
         });
-        Assert.Equal(3000, AudioSettings.GetInstance().GetCurrentIndex());
+        Assert.Equal(3000, AudioSettings.GetInstance().GetCropHeight());
     }
 }

@@ -131,13 +131,13 @@ namespace Audio
             return EnabledValue;
         }
         
-        public string GetResourceString(string as1)
+        public string GetResourceString(string key)
         {
             // A new ResourceManager is built on every call, looking up the base name in the
             // assembly that holds FormMain; a missing key returns the fallback string instead of
             // null.
             System.Resources.ResourceManager rm = new System.Resources.ResourceManager(App.StringTable.GetString89(), typeof(VirtualCameraApplication.FormMain).Assembly);
-            return rm.GetString(as1) ?? App.StringTable.GetString62();
+            return rm.GetString(key) ?? App.StringTable.GetString62();
         }
 
         public string GetCaption()
@@ -159,14 +159,14 @@ namespace Audio
         /// Returns false only for the six listed preset strings; anything else, including null,
         /// counts as custom.
         /// </summary>
-        public bool IsCustomValue(string as1)
+        public bool IsCustomValue(string value)
         {
-            if (as1 == App.StringTable.GetString96()) { return false; }
-            if (as1 == App.StringTable.GetString97()) { return false; }
-            if (as1 == App.StringTable.GetString98()) { return false; }
-            if (as1 == App.StringTable.GetString99()) { return false; }            
-            if (as1 == App.StringTable.GetString100()) { return false; }
-            if (as1 == App.StringTable.GetString101()) { return false; }
+            if (value == App.StringTable.GetString96()) { return false; }
+            if (value == App.StringTable.GetString97()) { return false; }
+            if (value == App.StringTable.GetString98()) { return false; }
+            if (value == App.StringTable.GetString99()) { return false; }            
+            if (value == App.StringTable.GetString100()) { return false; }
+            if (value == App.StringTable.GetString101()) { return false; }
             return true;
         }
 
@@ -234,16 +234,16 @@ namespace Audio
             return ModeIndexNone;
         }
 
-        public void ShowMessage(string as1)
+        public void ShowMessage(string message)
         {
             string title = GetInstance().GetCaption();
-            MessageBox.Show(as1, title, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MessageBox.Show(message, title, MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
         /// <summary>
-        /// Static, so the index is shared by every caller rather than held per instance.
+        /// Static, so the crop height is shared by every caller rather than held per instance.
         /// </summary>
-        public static int CurrentIndex = 0;
+        public static int CropHeight = 0;
 
         public bool IsRegistered()
         {
@@ -259,9 +259,9 @@ namespace Audio
         /// <summary>
         /// Any nonzero argument enables; the return value is always 0.
         /// </summary>
-        public int SetEnabledFlag(int a1)
+        public int SetEnabledFlag(int value)
         {
-            if (a1 == 0)
+            if (value == 0)
             {
                 GetInstance().SetEnabled(false);
             }
@@ -297,29 +297,29 @@ namespace Audio
         /// The file name is the formatted date followed directly by the quality name for the stored
         /// quality index, with no separator added here.
         /// </summary>
-        public string FormatTimestamp(DateTime ct)
+        public string FormatTimestamp(DateTime time)
         {
-            string date = ct.ToString(App.StringTable.GetString107());
+            string date = time.ToString(App.StringTable.GetString107());
             int quality_index = GetInstance().GetQualityIndex();
-            string ext = GetInstance().GetQualityName(quality_index);
+            string quality_name = GetInstance().GetQualityName(quality_index);
 
-            return date + ext;
+            return date + quality_name;
         }
 
-        public string FormatDate(DateTime ct)
+        public string FormatDate(DateTime time)
         {
-            string date = ct.ToString(App.StringTable.GetString107());            
+            string date = time.ToString(App.StringTable.GetString107());            
             return date;
         }
 
         /// <summary>
         /// Indices outside 0..4 fall back to the same name as index 0.
         /// </summary>
-        public string GetQualityName(int a1)
+        public string GetQualityName(int index)
         {
             string quality_name = App.StringTable.GetString108();
 
-            switch(a1)
+            switch(index)
             {
                 case 0: quality_name = App.StringTable.GetString108(); break;
                 case 1: quality_name = App.StringTable.GetString109(); break;
@@ -336,10 +336,10 @@ namespace Audio
         /// Indices 0..10 select a rate in Hz; any other index, negative included, yields 48000, the
         /// same as index 8.
         /// </summary>
-        public int GetSampleRate(int a1)
+        public int GetSampleRate(int index)
         {
             int value = 48000;
-            switch (a1)
+            switch (index)
             {
                 case 0: value = 8000; break;
                 case 1: value = 11025; break;
@@ -361,10 +361,10 @@ namespace Audio
         /// <summary>
         /// Index 0 is mono; every other index gives stereo.
         /// </summary>
-        public int GetChannelCount(int a1)
+        public int GetChannelCount(int index)
         {
             int value = 2;
-            switch (a1)
+            switch (index)
             {
                 case 0: value = 1; break;
                 case 1: value = 2; break;
@@ -378,10 +378,10 @@ namespace Audio
         /// Indices 0..13 select a bitrate; any other index falls back to 128 kbps, the same as
         /// index 8.
         /// </summary>
-        public int GetBitrate(int a1)
+        public int GetBitrate(int index)
         {
             int value = 128;
-            switch (a1)
+            switch (index)
             {
                 case 0: value = 32; break;
                 case 1: value = 40; break;
@@ -472,10 +472,10 @@ namespace Audio
         /// <summary>
         /// Any option other than 1 yields NoCaptureMode.
         /// </summary>
-        public int GetOptionValue(int a1)
+        public int GetOptionValue(int option)
         {
             int ret = VirtualCameraApi.NoCaptureMode;
-            switch (a1)
+            switch (option)
             {
                 case 0:
                     ret = VirtualCameraApi.NoCaptureMode;
@@ -487,14 +487,14 @@ namespace Audio
             return ret;
         }
 
-        public int GetCurrentIndex()
+        public int GetCropHeight()
         {
-            return CurrentIndex;
+            return CropHeight;
         }
 
-        public void SetCurrentIndex(int a1)
+        public void SetCropHeight(int value)
         {
-            CurrentIndex = a1; return;
+            CropHeight = value; return;
         }
 
         private static AudioSettings instance = null;

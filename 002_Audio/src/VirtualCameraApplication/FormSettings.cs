@@ -41,9 +41,9 @@ namespace VirtualCameraApplication
         /// Fills every control from the stored settings when the dialog opens.
         /// </summary>
         [EventBinding(1)]
-        private void FormHotKey_Load(object sender, EventArgs e)
+        private void FormSettings_Load(object sender, EventArgs e)
         {
-            CheckHotKeys();
+            LoadSettings();
         }
         [EventBinding(1)]
         private void m_cButtonAccept_Click(object sender, EventArgs e)
@@ -90,14 +90,14 @@ namespace VirtualCameraApplication
                 }
             }
             int crop = (int)m_cCropHeight.Value;
-            settings.SetCurrentIndex(m_cCropDirection.SelectedIndex == 1 ? -crop : crop);
+            settings.SetCropHeight(m_cCropDirection.SelectedIndex == 1 ? -crop : crop);
         }
 
         private void UpdateCropState()
         {
         }
 
-        private void CheckHotKeys()
+        private void LoadSettings()
         {
             // The stored value is used directly as an index, so it must lie within the two
             // duplicate options or the assignment throws.
@@ -126,7 +126,7 @@ namespace VirtualCameraApplication
             // A negative stored value selects the second direction and shows its magnitude; for
             // example -120 gives direction index 1 and height 120, while 0 or more gives direction
             // index 0.
-            var iCropHeight = AudioSettings.GetInstance().GetCurrentIndex();
+            var iCropHeight = AudioSettings.GetInstance().GetCropHeight();
             if (iCropHeight >= 0)
             {
                 m_cCropDirection.SelectedIndex = 0;
@@ -323,7 +323,7 @@ namespace VirtualCameraApplication
             MaximizeBox = false;
             MinimizeBox = false;
             Name = "FormSettings";
-            Load += new EventHandler(FormHotKey_Load);
+            Load += new EventHandler(FormSettings_Load);
             m_cGroupBoxDuplicated.ResumeLayout(false);
             m_cGroupBoxDuplicated.PerformLayout();
             m_cGroupBoxCrop.ResumeLayout(false);
