@@ -26,9 +26,9 @@ namespace Audio {
         /// passed in UTF-16 code units, matching the Unicode marshalling.
         /// </summary>
         public static double GetFileLength(string fileName) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return GetAudioFileLength(fileName, fileName.Length);
         }
@@ -37,9 +37,9 @@ namespace Audio {
         /// Registers first, then asks the native library for the sample rate of the file.
         /// </summary>
         public static int GetSampleRate(string fileName) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return GetAudioSampleRate(fileName, fileName.Length);
         }
@@ -48,9 +48,9 @@ namespace Audio {
         /// Registers first, then asks the native library for the channel count of the file.
         /// </summary>
         public static int GetChannelCount(string fileName) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return GetAudioChannelCount(fileName, fileName.Length);
         }

@@ -124,9 +124,9 @@ namespace Audio {
             m_Converter_Input = WaveIn_NewConverterInstance();
             m_Converter_Output = WaveOut_NewConverterInstance();
 
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString56();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString56();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
         }
 
         /// <summary>
@@ -179,19 +179,19 @@ namespace Audio {
 
         // 获取录音设备信息
         public List<KeyValuePair<string, string>> GetInputEndPoints(int nType) {
-            List<KeyValuePair<string, string>> _ = new List<KeyValuePair<string, string>>();
+            List<KeyValuePair<string, string>> endPoints = new List<KeyValuePair<string, string>>();
             int count = GetInputEndPointCount(nType);
             for (int i = 0; i < count; i++) {
-                string string1, string2;
+                string id, name;
                 // Only a zero result is treated as success.
-                if (GetInputEndPoint(nType, i, out string1, out string2) == 0) {
-                    if (string1 != null && string2 != null) {
-                        KeyValuePair<string, string> it = new KeyValuePair<string, string>(string1, string2);
-                        _.Add(it);
+                if (GetInputEndPoint(nType, i, out id, out name) == 0) {
+                    if (id != null && name != null) {
+                        KeyValuePair<string, string> it = new KeyValuePair<string, string>(id, name);
+                        endPoints.Add(it);
                     }
                 }
             }
-            return _;
+            return endPoints;
         }
 
         /// <summary>
@@ -224,18 +224,18 @@ namespace Audio {
         /// non-zero.
         /// </summary>
         public List<KeyValuePair<string, string>> GetOutputEndPoints(int nType) {
-            List<KeyValuePair<string, string>> _ = new List<KeyValuePair<string, string>>();
+            List<KeyValuePair<string, string>> endPoints = new List<KeyValuePair<string, string>>();
             int count = GetOutputEndPointCount(nType);
             for (int i = 0; i < count; i++) {
-                string string1, string2;
-                if (GetOutputEndPoint(nType, i, out string1, out string2) == 0) {
-                    if (string1 != null && string2 != null) {
-                        KeyValuePair<string, string> it = new KeyValuePair<string, string>(string1, string2);
-                        _.Add(it);
+                string id, name;
+                if (GetOutputEndPoint(nType, i, out id, out name) == 0) {
+                    if (id != null && name != null) {
+                        KeyValuePair<string, string> it = new KeyValuePair<string, string>(id, name);
+                        endPoints.Add(it);
                     }
                 }
             }
-            return _;
+            return endPoints;
         }
 
         /// <summary>

@@ -45,9 +45,9 @@ namespace Audio {
         public const int MaxNameLength = 260;
 
         public static int GetCameraCount() {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString60();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString60();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return GetCameraDeviceCount();
         }
@@ -56,9 +56,9 @@ namespace Audio {
         /// The caller owns the buffers in reallist; nArraySize should not exceed reallist.Length.
         /// </summary>
         public static int FillDeviceHandles(IntPtr[] reallist, int nArraySize) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString60();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString60();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return GetCameraDevices(reallist, nArraySize);
         }
@@ -68,9 +68,9 @@ namespace Audio {
         /// native side writes up to that many characters into it.
         /// </summary>
         public static int GetFriendlyName(string szDevID, int nDevIDLen, [Out] StringBuilder szDevFriendlyName, int nDevFriendlyNameLen) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString60();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString60();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return GetCameraDeviceFriendlyName(szDevID, nDevIDLen, szDevFriendlyName, nDevFriendlyNameLen);
         }
@@ -79,15 +79,14 @@ namespace Audio {
         /// writes device IDs into; all buffers are freed after use.
         /// </summary>
         public static List<CameraDevice> ListCameras() {
-            const int _ = 260;
-            List<CameraDevice> _list = new List<CameraDevice>();
+            List<CameraDevice> cameras = new List<CameraDevice>();
             // 获得摄像头列表的个数
             int nCount = GetCameraCount();
             // Each string is made of NUL characters, so StringToHGlobalUni gives writable zeroed
             // space of 260 UTF-16 characters plus a terminator.
             string[] wszCurr = new string[nCount];
             for (int i = 0; i < nCount; i++) {
-                wszCurr[i] = new string('\0', _);
+                wszCurr[i] = new string('\0', MaxNameLength);
             }
             IntPtr[] reallist = new IntPtr[nCount];
             for (int i = 0; i < nCount; i++) {
@@ -101,12 +100,12 @@ namespace Audio {
                     // so they still reach the name lookup.
                     string szID = Marshal.PtrToStringUni(i);
                     if (szID != null) {
-                        StringBuilder wszFriendlyName = new StringBuilder(_);
-                        if (GetFriendlyName(szID, szID.Length, wszFriendlyName, _) == 0) {
+                        StringBuilder wszFriendlyName = new StringBuilder(MaxNameLength);
+                        if (GetFriendlyName(szID, szID.Length, wszFriendlyName, MaxNameLength) == 0) {
                             CameraDevice it = new CameraDevice();
                             it.FriendlyName = wszFriendlyName.ToString();
                             it.SymbolicLink = szID;
-                            _list.Add(it);
+                            cameras.Add(it);
                         }
                     }
                 }
@@ -118,7 +117,7 @@ namespace Audio {
                 Marshal.FreeHGlobal(reallist[i]);
             }
 
-            return _list;
+            return cameras;
         }
     }
 }

@@ -32,9 +32,9 @@ namespace Audio {
         /// UTF-16 code units.
         /// </summary>
         public static int GetInstalledDeviceCount(string lpszHardWareID) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString59();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString59();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return GTGetInstalledDeviceCount(lpszHardWareID, lpszHardWareID.Length);
         }
@@ -43,9 +43,9 @@ namespace Audio {
         /// Both strings must be non-null, because their Length is read before the native call.
         /// </summary>
         public static int InstallDriver(string lpszHardWareID, string lpszInfFile) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString59();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString59();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
             return GTInstallDriver(lpszHardWareID, lpszHardWareID.Length, lpszInfFile, lpszInfFile.Length);
         }
 
@@ -53,9 +53,9 @@ namespace Audio {
         /// The result code from the native library is returned unchanged.
         /// </summary>
         public static int RemoveDriver(string lpszHardWareID) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString59();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString59();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return GTRemoveDriver(lpszHardWareID, lpszHardWareID.Length);
         }

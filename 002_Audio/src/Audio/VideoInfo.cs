@@ -88,17 +88,17 @@ namespace Audio {
         /// the ref arguments, and the return value is a result code where 0 means success.
         /// </summary>
         public static int GetStreamCount2(string szVideoFileName, ref int nVideoCount, ref int nAudioCount, ref int nSubtitleCount) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return GetStreamCount(szVideoFileName, ref nVideoCount, ref nAudioCount, ref nSubtitleCount);
         }
 
         public static double GetDuration2(string szVideoFileName) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
             return GetDuration(szVideoFileName);
         }
 
@@ -107,9 +107,9 @@ namespace Audio {
         /// the native result code, and the list is left empty on failure.
         /// </summary>
         public static int GetStreamInfos(string szMediaFile, List<MediaStreamInfo> m_StreamInfoArray) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
             int nVideoCount = 0;
             int nAudioCount = 0;
             int nSubtitleCount = 0;
@@ -182,9 +182,9 @@ namespace Audio {
         /// The overload without a length argument passes the file name's UTF-16 length itself.
         /// </summary>
         public static double GetVideoFileDuration(string szVideoFileName) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return GetVideoFileDuration(szVideoFileName, szVideoFileName.Length);
         }
@@ -194,9 +194,9 @@ namespace Audio {
         /// szVideoFileName.Length.
         /// </summary>
         public static int GetVideoSize2(string szVideoFileName, int nFileNameLen, ref int nWidth, ref int nHeight) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return GetVideoSize(szVideoFileName, nFileNameLen, ref nWidth, ref nHeight);
         }
@@ -206,49 +206,49 @@ namespace Audio {
         /// check against the string.
         /// </summary>
         public static bool IsMultimediaFile(string szFile, int nFilLen) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return IsMultimdiaFile(szFile, nFilLen);
         }
 
         public static bool IsVideoFile2(string szFile, int nFilLen) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return IsVideoFile(szFile, nFilLen);
         }
 
         public static bool IsAudioFile2(string szFile, int nFilLen) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return IsAudioFile(szFile, nFilLen);
         }
 
         public static bool IsSupportDecodeMultimediaFile2(string szFile, int nFilLen) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return IsSupportDecodeMultimediaFile(szFile, nFilLen);
         }
 
         public static bool IsSupportDecodeVideoFile2(string szFile, int nFilLen) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return IsSupportDecodeVideoFile(szFile, nFilLen);
         }
 
         public static bool IsSupportDecodeAudioFile2(string szFile, int nFilLen) {
-            string _ = App.StringTable.GetString54();
-            string x2 = App.StringTable.GetString55();
-            RegisterGT(_, _.Length, x2, x2.Length);
+            string appId = App.StringTable.GetString54();
+            string appKey = App.StringTable.GetString55();
+            RegisterGT(appId, appId.Length, appKey, appKey.Length);
 
             return IsSupportDecodeAudioFile(szFile, nFilLen);
         }
