@@ -421,7 +421,7 @@ namespace Audio
             // the return value reflects the driver count, not whether a name was found.
             if (ret == true)
             {
-                var pairs = AudioMixer.Instance().GetInputEndPoints(1);
+                var pairs = AudioMixer.Instance().GetInputEndPoints(AudioMixer.ModeInput);
                 foreach (var pair in pairs)
                 {
                     var value = pair.Value;

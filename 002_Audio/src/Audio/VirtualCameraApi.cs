@@ -68,7 +68,7 @@ public class VirtualCameraApi
 	private static extern int NativeClose(IntPtr manager);
 
 	[DllImport("GTVirtualCameraDll_x64.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode, EntryPoint = "Start")]
-	private static extern int NativeStart(IntPtr manager, double first, double second, double third, double fourth);
+	private static extern int NativeStart(IntPtr manager, double offsetX, double offsetY, double width, double height);
 
 	[DllImport("GTVirtualCameraDll_x64.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode, EntryPoint = "Stop")]
 	private static extern int NativeStop(IntPtr manager);
@@ -109,11 +109,11 @@ public class VirtualCameraApi
 	/// </summary>
 	public static IntPtr CreateCameraManager(int deviceType, int cameraType)
 	{
-		string text = StringTable.GetString54();
-		string text2 = StringTable.GetString68();
+		string appId = StringTable.GetString54();
+		string appKey = StringTable.GetString68();
 		// The registration result is ignored, so a manager is created even if this call reports
 		// failure.
-		NativeRegister(text, text.Length, text2, text2.Length);
+		NativeRegister(appId, appId.Length, appKey, appKey.Length);
 		// The handle returned here is owned by the caller and must later go through
 		// FreeCameraManager.
 		return NativeNewCameraManagerInstance(deviceType, cameraType);
@@ -168,9 +168,9 @@ public class VirtualCameraApi
 		return NativeClose(manager);
 	}
 
-	public static int StartCamera(IntPtr manager, double first, double second, double third, double fourth)
+	public static int StartCamera(IntPtr manager, double offsetX, double offsetY, double width, double height)
 	{
-		return NativeStart(manager, first, second, third, fourth);
+		return NativeStart(manager, offsetX, offsetY, width, height);
 	}
 
 	public static int StopCamera(IntPtr manager)
@@ -246,24 +246,24 @@ public class VirtualCameraApi
 	/// </summary>
 	public static IntPtr CreateInitializedCamera()
 	{
-		IntPtr intPtr = CreateCameraManager(DefaultDeviceType, DefaultCameraType);
-		if (InitializeCamera(intPtr) == 0 && OpenCamera(intPtr, StringTable.GetString62(), 0, StringTable.GetString62(), 0) == 0 && StartCamera(intPtr, 0.0, 0.0, 0.0, 0.0) == 0)
+		IntPtr manager = CreateCameraManager(DefaultDeviceType, DefaultCameraType);
+		if (InitializeCamera(manager) == 0 && OpenCamera(manager, StringTable.GetString62(), NoCaptureMode, StringTable.GetString62(), NoCaptureMode) == 0 && StartCamera(manager, 0.0, 0.0, 0.0, 0.0) == 0)
 		{
-			return intPtr;
+			return manager;
 		}
 		// IntPtr.Zero means one of the steps failed. The steps that succeeded are undone and the
 		// manager created above is freed.
-		CloseCamera(intPtr);
-		UninitializeCamera(intPtr);
-		FreeCameraManager(intPtr);
+		CloseCamera(manager);
+		UninitializeCamera(manager);
+		FreeCameraManager(manager);
 		return IntPtr.Zero;
 	}
 
 	/// <summary>
-	/// Despite the name, this tears the camera down in the reverse order of
+	/// Tears the camera down in the reverse order of
 	/// CreateInitializedCamera: stop, close, uninit, free.
 	/// </summary>
-	public static int CheckCameraStatus(IntPtr manager)
+	public static int DestroyCamera(IntPtr manager)
 	{
 		int num = 0;
 		num = StopCamera(manager);

@@ -776,7 +776,7 @@ namespace VirtualCameraApplication
         private void LoadAudioInputs(string sSelected)
         {
             m_audioEndPoints.Clear();
-            foreach (KeyValuePair<string, string> pair in AudioMixer.Instance().GetInputEndPoints(1))
+            foreach (KeyValuePair<string, string> pair in AudioMixer.Instance().GetInputEndPoints(AudioMixer.ModeInput))
             {
                 string sId = pair.Key;
                 string sName = pair.Value;
