@@ -388,14 +388,14 @@ namespace VirtualCameraApplication
         /// Only On shows the sound panel. Off and every other value show the audio control panel,
         /// and the value is stored either way.
         /// </summary>
-        private void AudioControlVisible(ToggleState state)
+        private void AudioControlVisible(ToggleState Type)
         {
-            if (state == ToggleState.Off)
+            if (Type == ToggleState.Off)
             {
                 m_groupAudioControl.Visible = true;
                 m_groupSoundControl.Visible = false;
             }
-            else if (state == ToggleState.On)
+            else if (Type == ToggleState.On)
             {
                 m_groupAudioControl.Visible = false;
                 m_groupSoundControl.Visible = true;
@@ -406,37 +406,37 @@ namespace VirtualCameraApplication
                 m_groupSoundControl.Visible = false;
             }
 
-            m_sourceState = state;
+            m_sourceState = Type;
         }
 
         /// <summary>
         /// Exactly one of the four option panels is visible after this call. Any value not listed
         /// shows the Ultra panel.
         /// </summary>
-        private void AudioOptionVisible(QualityLevel level)
+        private void AudioOptionVisible(QualityLevel Type)
         {
-            if (level == QualityLevel.Ultra)
+            if (Type == QualityLevel.Ultra)
             {
                 m_audioOptionGroupBox.Visible = true;
                 m_audioDeviceMode.Visible = false;
                 m_groupBoxCapture.Visible = false;
                 m_groupBoxControl.Visible = false;
             }
-            else if (level == QualityLevel.Low)
+            else if (Type == QualityLevel.Low)
             {
                 m_audioOptionGroupBox.Visible = false;
                 m_audioDeviceMode.Visible = true;
                 m_groupBoxCapture.Visible = false;
                 m_groupBoxControl.Visible = false;
             }
-            else if (level == QualityLevel.Medium)
+            else if (Type == QualityLevel.Medium)
             {
                 m_audioOptionGroupBox.Visible = false;
                 m_audioDeviceMode.Visible = false;
                 m_groupBoxCapture.Visible = true;
                 m_groupBoxControl.Visible = false;
             }
-            else if (level == QualityLevel.High)
+            else if (Type == QualityLevel.High)
             {
                 m_audioOptionGroupBox.Visible = false;
                 m_audioDeviceMode.Visible = false;
@@ -451,7 +451,7 @@ namespace VirtualCameraApplication
                 m_groupBoxControl.Visible = false;
             }
 
-            m_optionLevel = level;
+            m_optionLevel = Type;
         }
 
 
